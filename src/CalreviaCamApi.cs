@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.ExceptionServices;
 using System.Runtime.CompilerServices;
+using Calrevia.CalreviaCamAPI.NET.Debug;
 
 namespace Calrevia.CalreviaCamAPI.NET
 {
@@ -839,5 +840,242 @@ namespace Calrevia.CalreviaCamAPI.NET
                     String.Format("EXIT:SetApiInternalStrmRingBufferCount"));
             return s;
         }
+    }
+
+    /// <summary>
+    /// A camera information record filled by _Sys_GetCameraInformation (packed, 1530 bytes).
+    /// U3vCameraInfo and GevCameraInfo read their own parts by byte offset.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit, Size = 1530)]
+    internal unsafe struct _CAM_INFO
+    {
+        [FieldOffset(0)]	internal UInt32			camType;
+        [FieldOffset(4)]	internal fixed SByte	manufacturer[64];
+        [FieldOffset(68)]	internal fixed SByte	modelName[64];
+        [FieldOffset(132)]	internal fixed SByte	serialNumber[64];
+        [FieldOffset(196)]	internal fixed SByte	userDefinedName[64];
+    }
+
+    /// <summary>
+    /// An image record handed to the image acquired callback; one field for each field of
+    /// CameraImageInfo.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    internal unsafe struct _CAM_IMAGE_INFO
+    {
+        internal UInt64		timestamp;
+        internal UInt32		pixelFormat;
+        internal UInt32		sizeX;
+        internal UInt32		sizeY;
+        internal UInt32		offsetX;
+        internal UInt32		offsetY;
+        internal UInt32		paddingX;
+        internal UInt64		blockId;
+        internal void*		buffer;
+        internal UInt32		size;
+        internal UInt64		imageId;
+        internal Int32		status;
+    }
+
+    // The native enum types carry the numbers of the public enums unchanged.
+    internal enum CAM_TYPE { }
+    internal enum CAM_ACQ_MODE_TYPE { }
+    internal enum CAM_IMAGE_FORMAT_SELECTOR_TYPE { }
+    internal enum CAM_TEST_PATTERN_TYPE { }
+    internal enum CAM_ACQ_FRAME_RATE_CTRL_TYPE { }
+    internal enum CAM_IMAGE_BUFFER_MODE_TYPE { }
+    internal enum CAM_TRIGGER_SEQUENCE_TYPE { }
+    internal enum CAM_TRIGGER_SOURCE_TYPE { }
+    internal enum CAM_TRIGGER_ACTIVATION_TYPE { }
+    internal enum CAM_EXPOSURE_TIME_CONTROL_TYPE { }
+    internal enum CAM_LINE_SELECTOR_TYPE { }
+    internal enum CAM_LINE_SOURCE_TYPE { }
+    internal enum CAM_TIMER_TRIGGER_SOURCE_TYPE { }
+    internal enum CAM_GAIN_AUTO_TYPE { }
+    internal enum CAM_BALANCE_RATIO_SELECTOR_TYPE { }
+    internal enum CAM_BALANCE_WHITE_AUTO_TYPE { }
+    internal enum CAM_COLOR_CORRECTION_MATRIX_TYPE { }
+    internal enum CAM_USER_SET_SELECTOR_TYPE { }
+    internal enum CAM_FRAME_SYNCHRONIZATION_TYPE { }
+    internal enum _CAM_IF_FLG { }
+
+    /// <summary>
+    /// The binding to the native camera driver library: every native call of the library, the
+    /// log switch and the system reference count.
+    /// </summary>
+    internal static unsafe class CalreviaCamApi
+    {
+        private const String Dll = "CalreviaCamAPI";
+
+        /// <summary>
+        /// True while the API log is open; every ENTER/EXIT line is written only then.
+        /// </summary>
+        internal static Boolean g_bLogInit;
+        /// <summary>
+        /// The number of CameraSystem instances that are not disposed yet.
+        /// </summary>
+        internal static Int32 nRefInitiallize;
+
+        internal static void Sleep(Int32 ms)
+        {
+            Thread.Sleep(ms);
+        }
+
+        /// <summary>
+        /// Writes a log line with the status in it: Success at Debug level, any other status at
+        /// Error level. Nothing is written while the log is not open.
+        /// </summary>
+        internal static void WriteLog(CamApiStatus status, String text)
+        {
+            if (!g_bLogInit)
+                return;
+            CalreviaLog.Write(
+                (status == CamApiStatus.Success) ? CalreviaLogLevel.Debug : CalreviaLogLevel.Error,
+                String.Format("{0}, status={1}", text, status));
+        }
+
+        /// <summary>
+        /// Returns 0 when every native entry of the driver library resolves, else non-zero.
+        /// </summary>
+        internal static Int32 CalreviaCamApiDLL_Load()
+        {
+            try
+            {
+                Marshal.PrelinkAll(typeof(CalreviaCamApi));
+                return 0;
+            }
+            catch (TypeLoadException)
+            {
+                return 1;
+            }
+        }
+
+        #region System
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Sys_Initialize(CAM_TYPE camType);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Sys_Terminate();
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Sys_GetNumOfCameras(UInt32* count);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Sys_GetCameraInformation(UInt32 index, _CAM_INFO* info);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Misc_CreateSignal(void** signal);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Misc_SetSignal(void* signal);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Misc_WaitForSignals(UInt32 count, void** signals, UInt32 timeoutMs, UInt32* signaledIndex);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Misc_CloseSignal(void* signal);
+        #endregion
+
+        #region Camera
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_Open(UInt32 index, UInt64* hCam, void* removedSignal, [MarshalAs(UnmanagedType.U1)] Boolean useGenApi, UInt32 accessMode);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_Close(UInt64 hCam);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_SetHeartbeat(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean enable, UInt32 timeoutMs);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_ResetPort(UInt64 hCam);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_AbortPipe(UInt64 hCam, _CAM_IF_FLG pipe);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Cam_ResetPipe(UInt64 hCam, _CAM_IF_FLG pipe);
+        #endregion
+
+        #region Stream
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_Open(UInt64 hCam, UInt64* hStrm, UInt32* maxPayloadSize, UInt32 bufferCount, UInt32 maxPacketSize);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_Close(UInt64 hStrm);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_SetCallbackImageAcquired(UInt64 hStrm, UInt64 context, void* callback);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_SetCallbackImageError(UInt64 hStrm, UInt64 context, void* callback);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_SetCallbackBufferBusy(UInt64 hStrm, UInt64 context, void* callback);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_Start(UInt64 hStrm, CAM_ACQ_MODE_TYPE mode);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_Stop(UInt64 hStrm);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_Abort(UInt64 hStrm);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_UnlockBuffer(UInt64 hStrm, UInt32 bufferIndex);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Strm_SetApiInternalRingBufferCountEx(UInt32 count);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Chunk_AttachBuffer(UInt64 hStrm, void* buffer, UInt32 payloadSize);
+        #endregion
+
+        #region Event
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Evt_Open(UInt64 hCam, UInt64* hEvt, UInt32 eventNum);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Evt_Close(UInt64 hEvt);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Evt_Activate(UInt64 hEvt, UInt32 eventType, void* callback, UInt64 context);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Evt_Deactivate(UInt64 hEvt, UInt32 eventType);
+        #endregion
+
+        #region Node
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_GetNode(UInt64 hCam, SByte* name, UInt64* hNode);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetIntValue(UInt64 hCam, UInt64 hNode, Int64 value, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetFloatValue(UInt64 hCam, UInt64 hNode, Double value, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetBoolValue(UInt64 hCam, UInt64 hNode, [MarshalAs(UnmanagedType.U1)] Boolean value, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetEnumIntValue(UInt64 hCam, UInt64 hNode, Int64 value, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetEnumStrValue(UInt64 hCam, UInt64 hNode, SByte* name, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_SetStrValue(UInt64 hCam, UInt64 hNode, SByte* value, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Nd_CmdExecute(UInt64 hCam, UInt64 hNode, [MarshalAs(UnmanagedType.U1)] Boolean verify);
+        #endregion
+
+        #region Control
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamUserDefinedName(UInt64 hCam, SByte* name);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamImageFormatSelector(UInt64 hCam, CAM_IMAGE_FORMAT_SELECTOR_TYPE format);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamRoi(UInt64 hCam, UInt32 width, UInt32 height, UInt32 offsetX, UInt32 offsetY);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamWidth(UInt64 hCam, UInt32 width);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamHeight(UInt64 hCam, UInt32 height);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamOffsetX(UInt64 hCam, UInt32 offsetX);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamOffsetY(UInt64 hCam, UInt32 offsetY);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamBinningHorizontal(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamBinningVertical(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamDecimationHorizontal(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamDecimationVertical(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamReverseX(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamReverseY(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamPixelFormat(UInt64 hCam, UInt32 pixelFormat);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTestPattern(UInt64 hCam, CAM_TEST_PATTERN_TYPE testPattern);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamAcquisitionFrameCount(UInt64 hCam, UInt32 frameCount);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamAcquisitionFrameRateControl(UInt64 hCam, CAM_ACQ_FRAME_RATE_CTRL_TYPE value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamAcquisitionFrameRate(UInt64 hCam, Double frameRate);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamImageBufferMode(UInt64 hCam, CAM_IMAGE_BUFFER_MODE_TYPE mode);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamImageBufferRead(UInt64 hCam);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerMode(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerSequence(UInt64 hCam, CAM_TRIGGER_SEQUENCE_TYPE sequence);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerSource(UInt64 hCam, CAM_TRIGGER_SOURCE_TYPE source);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerAdditionalParameter(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerDelay(UInt64 hCam, Double microseconds);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamSoftwareTrigger(UInt64 hCam);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTriggerActivation(UInt64 hCam, CAM_TRIGGER_ACTIVATION_TYPE activation);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamExposureTimeControl(UInt64 hCam, CAM_EXPOSURE_TIME_CONTROL_TYPE value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamExposureTime(UInt64 hCam, Double microseconds);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamLineModeAll(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamLineInverterAll(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamUserOutputValueAll(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamLineSource(UInt64 hCam, CAM_LINE_SELECTOR_TYPE selector, CAM_LINE_SOURCE_TYPE source);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTimerDuration(UInt64 hCam, Double microseconds);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTimerDelay(UInt64 hCam, Double microseconds);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamTimerTriggerSource(UInt64 hCam, CAM_TIMER_TRIGGER_SOURCE_TYPE source);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamGain(UInt64 hCam, Double gain);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamGainAuto(UInt64 hCam, CAM_GAIN_AUTO_TYPE value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamBlackLevel(UInt64 hCam, Double blackLevel);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamGamma(UInt64 hCam, Double gamma);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamBalanceRatio(UInt64 hCam, CAM_BALANCE_RATIO_SELECTOR_TYPE selector, Double value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamBalanceWhiteAuto(UInt64 hCam, CAM_BALANCE_WHITE_AUTO_TYPE value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamHue(UInt64 hCam, Double hue);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamSaturation(UInt64 hCam, Double saturation);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamSharpness(UInt64 hCam, UInt32 sharpness);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamColorCorrectionMatrix(UInt64 hCam, CAM_COLOR_CORRECTION_MATRIX_TYPE selector, Double matrix);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamLutEnable(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamLutValue(UInt64 hCam, UInt32 index, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamUserSetLoad(UInt64 hCam, CAM_USER_SET_SELECTOR_TYPE selector);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamUserSetSave(UInt64 hCam, CAM_USER_SET_SELECTOR_TYPE selector);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamUserSetQuickSave(UInt64 hCam, CAM_USER_SET_SELECTOR_TYPE selector);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _ExecuteCamUserSetSaveAndSetDefault(UInt64 hCam, CAM_USER_SET_SELECTOR_TYPE selector);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamUserSetDefault(UInt64 hCam, CAM_USER_SET_SELECTOR_TYPE selector);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamSequentialShutterEnable(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamSequentialShutterTerminateAt(UInt64 hCam, UInt32 value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamSequentialShutterEntry(UInt64 hCam, UInt32 index, UInt32 entry);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamChunkModeActive(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamAntiGlitch(UInt64 hCam, Double value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamAntiChattering(UInt64 hCam, Double value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamFrameSynchronization(UInt64 hCam, CAM_FRAME_SYNCHRONIZATION_TYPE value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamDpcEnable(UInt64 hCam, [MarshalAs(UnmanagedType.U1)] Boolean value);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamDpcNumber(UInt64 hCam, UInt32 number);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _SetCamDpcPosition(UInt64 hCam, UInt32 index, UInt32 entryX, UInt32 entryY);
+        #endregion
+
+        #region Log
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern CamApiStatus _WriteLog(CalreviaLogLevel level, [MarshalAs(UnmanagedType.U1)] Boolean toDebugger, SByte* text);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_InitializeMemEx(CAM_TYPE camType, UInt32 bufferSize, UInt32 level);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_InitializeFileEx(CAM_TYPE camType, SByte* fileName, [MarshalAs(UnmanagedType.U1)] Boolean append, UInt32 level);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_TerminateEx(CAM_TYPE camType);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_WriteEx(CAM_TYPE camType, UInt32 level, SByte* text);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_MemFlushEx(CAM_TYPE camType);
+        [DllImport(Dll, CallingConvention = CallingConvention.Cdecl)] internal static extern Int32 _Log_OutMemToFileEx(CAM_TYPE camType, SByte* fileName);
+        #endregion
     }
 }

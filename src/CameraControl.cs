@@ -48,7 +48,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             // the result in parent.lastStatus, log EXIT, and return that same status. The ENTER
             // line always carries CamApiStatus.Success because no call has run yet. Only the EXIT
             // line carries the real driver result.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetUserDefinedName, camHandle=0x{0}, name={1}", parent.camHandle.ToString("X16"), name)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetUserDefinedName, camHandle=0x{0}, name={1}", parent.camHandle.ToString("X16"), name)); }
 
             // Marshal.StringToHGlobalAnsi copies the string into unmanaged memory as a
             // null-terminated ANSI string that this method owns and must free. Characters outside
@@ -67,7 +67,7 @@ namespace Calrevia.CalreviaCamAPI.NET
                 // Without it, each failed call would leak the whole ANSI copy of the name.
                 try
                 {
-                    parent.lastStatus = (CamApiStatus)Module1._SetCamUserDefinedName(parent.camHandle, letname);
+                    parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamUserDefinedName(parent.camHandle, letname);
                 }
                 finally
                 {
@@ -82,7 +82,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 
             // The EXIT entry logs parent.lastStatus, so the log shows the same status that the
             // caller gets back.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetUserDefinedName")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetUserDefinedName")); }
 
             // The status is returned from the shared field on the parent device, not from a local.
             // Another call through the same device between the store and this return would change
@@ -97,14 +97,14 @@ namespace Calrevia.CalreviaCamAPI.NET
             // The "X16" format always prints the handle as 16 upper-case hex digits with leading
             // zeros, so log lines line up. For example, a handle of 0x1A is logged as
             // 000000000000001A.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetImageFormatSelector, camHandle=0x{0}, format={1}", parent.camHandle.ToString("X16"), (CameraImageFormat)format)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageFormatSelector, camHandle=0x{0}, format={1}", parent.camHandle.ToString("X16"), (CameraImageFormat)format)); }
 
             // The public enum is cast straight to the native enum type, so the two enums must keep
             // the same numeric values. A value with no matching native member is passed through
             // unchanged and rejected, or not, by the driver.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamImageFormatSelector(parent.camHandle, (CAM_IMAGE_FORMAT_SELECTOR_TYPE)format);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamImageFormatSelector(parent.camHandle, (CAM_IMAGE_FORMAT_SELECTOR_TYPE)format);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetImageFormatSelector")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetImageFormatSelector")); }
 
             return parent.lastStatus;
         }
@@ -115,14 +115,14 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             // The log records the signed values as the caller passed them. The driver receives
             // them after the uint conversion on the next line.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetRoi, camHandle=0x{0}, width={1}, height={2}, offsetX={3}, offsetY={4}", parent.camHandle.ToString("X16"), width.ToString(), height.ToString(), offsetX.ToString(), offsetY.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetRoi, camHandle=0x{0}, width={1}, height={2}, offsetX={3}, offsetY={4}", parent.camHandle.ToString("X16"), width.ToString(), height.ToString(), offsetX.ToString(), offsetY.ToString())); }
 
             // Each int is cast to uint in an unchecked context, so a negative argument wraps
             // instead of throwing. For example, offsetX = -1 reaches the driver as 4294967295.
             // Range checks are left to the driver and show up only in the returned status.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamRoi(parent.camHandle, (uint)width, (uint)height, (uint)offsetX, (uint)offsetY);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamRoi(parent.camHandle, (uint)width, (uint)height, (uint)offsetX, (uint)offsetY);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetRoi")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetRoi")); }
 
             return parent.lastStatus;
         }
@@ -130,13 +130,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Widthを設定します。
         public CamApiStatus SetWidth(int width)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetWidth, camHandle=0x{0}, width={1}", parent.camHandle.ToString("X16"), width.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetWidth, camHandle=0x{0}, width={1}", parent.camHandle.ToString("X16"), width.ToString())); }
 
             // Same unchecked int-to-uint conversion as SetRoi: negative widths wrap to large
             // unsigned values.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamWidth(parent.camHandle, (uint)width);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamWidth(parent.camHandle, (uint)width);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetWidth")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetWidth")); }
 
             return parent.lastStatus;
         }
@@ -144,12 +144,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Heightを設定します。
         public CamApiStatus SetHeight(int height)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetHeight, camHandle=0x{0}, height={1}", parent.camHandle.ToString("X16"), height.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetHeight, camHandle=0x{0}, height={1}", parent.camHandle.ToString("X16"), height.ToString())); }
 
             // Negative heights wrap the same way, for example -2 becomes 4294967294.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamHeight(parent.camHandle, (uint)height);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamHeight(parent.camHandle, (uint)height);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetHeight")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetHeight")); }
 
             return parent.lastStatus;
         }
@@ -157,12 +157,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // OffsetXを設定します。
         public CamApiStatus SetOffsetX(int offsetX)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetOffsetX, camHandle=0x{0}, offsetX={1}", parent.camHandle.ToString("X16"), offsetX.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetOffsetX, camHandle=0x{0}, offsetX={1}", parent.camHandle.ToString("X16"), offsetX.ToString())); }
 
             // A negative offset wraps to a large unsigned value rather than failing here.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamOffsetX(parent.camHandle, (uint)offsetX);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamOffsetX(parent.camHandle, (uint)offsetX);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetOffsetX")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetOffsetX")); }
 
             return parent.lastStatus;
         }
@@ -171,12 +171,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // OffsetYを設定します。
         public CamApiStatus SetOffsetY(int offsetY)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetOffsetY, camHandle=0x{0}, offsetY={1}", parent.camHandle.ToString("X16"), offsetY.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetOffsetY, camHandle=0x{0}, offsetY={1}", parent.camHandle.ToString("X16"), offsetY.ToString())); }
 
             // Same wrapping rule as SetOffsetX.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamOffsetY(parent.camHandle, (uint)offsetY);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamOffsetY(parent.camHandle, (uint)offsetY);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetOffsetY")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetOffsetY")); }
 
             return parent.lastStatus;
         }
@@ -185,13 +185,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 水平Binningを設定します。
         public CamApiStatus SetBinningHorizontal(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetBinningHorizontal, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBinningHorizontal, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The binning factor is passed as uint. A negative factor wraps, and zero is forwarded
             // unchanged for the driver to judge.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamBinningHorizontal(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBinningHorizontal(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetBinningHorizontal")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetBinningHorizontal")); }
 
             return parent.lastStatus;
         }
@@ -200,12 +200,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 垂直Binningを設定します。
         public CamApiStatus SetBinningVertical(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetBinningVertical, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBinningVertical, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // Same conversion and zero/negative behaviour as horizontal binning.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamBinningVertical(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBinningVertical(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetBinningVertical")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetBinningVertical")); }
 
             return parent.lastStatus;
         }
@@ -214,12 +214,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 水平Decimationを設定します。
         public CamApiStatus SetDecimationHorizontal(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetDecimationHorizontal, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetDecimationHorizontal, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The decimation factor is converted to uint without a range check.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamDecimationHorizontal(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamDecimationHorizontal(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetDecimationHorizontal")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetDecimationHorizontal")); }
 
             return parent.lastStatus;
         }
@@ -228,12 +228,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 垂直Decimationを設定します。
         public CamApiStatus SetDecimationVertical(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetDecimationVertical, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetDecimationVertical, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // Same conversion as horizontal decimation.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamDecimationVertical(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamDecimationVertical(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetDecimationVertical")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetDecimationVertical")); }
 
             return parent.lastStatus;
         }
@@ -242,13 +242,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 水平反転を設定します。
         public CamApiStatus SetReverseX([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetReverseX, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetReverseX, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The bool is passed directly; its native width is set by the native method
             // declaration, not by the MarshalAs on this managed parameter.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamReverseX(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamReverseX(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetReverseX")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetReverseX")); }
 
             return parent.lastStatus;
         }
@@ -257,11 +257,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 垂直反転を設定します。
         public CamApiStatus SetReverseY([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetReverseY, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetReverseY, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
-            parent.lastStatus = (CamApiStatus)Module1._SetCamReverseY(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamReverseY(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetReverseY")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetReverseY")); }
 
             return parent.lastStatus;
         }
@@ -270,13 +270,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ピクセルフォーマットを設定します。
         public CamApiStatus SetPixelFormat(CameraPixelFormat pixelFormat)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetPixelFormat, camHandle=0x{0}, pixelFormat={1}", parent.camHandle.ToString("X16"), (CameraPixelFormat)pixelFormat)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetPixelFormat, camHandle=0x{0}, pixelFormat={1}", parent.camHandle.ToString("X16"), (CameraPixelFormat)pixelFormat)); }
 
             // Unlike the other enum setters, the pixel format is passed as a raw uint. The
             // CameraPixelFormat numeric values are therefore the codes the driver receives.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamPixelFormat(parent.camHandle, (uint)pixelFormat);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamPixelFormat(parent.camHandle, (uint)pixelFormat);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetPixelFormat")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetPixelFormat")); }
 
             return parent.lastStatus;
         }
@@ -285,12 +285,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // テストパターンを設定します。
         public CamApiStatus SetTestPattern(CameraTestPattern testPattern)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTestPattern, camHandle=0x{0}, testPattern={1}", parent.camHandle.ToString("X16"), (CameraTestPattern)testPattern)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTestPattern, camHandle=0x{0}, testPattern={1}", parent.camHandle.ToString("X16"), (CameraTestPattern)testPattern)); }
 
             // The test pattern enum must match the native enum numerically.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTestPattern(parent.camHandle, (CAM_TEST_PATTERN_TYPE)testPattern);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTestPattern(parent.camHandle, (CAM_TEST_PATTERN_TYPE)testPattern);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTestPattern")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTestPattern")); }
 
             return parent.lastStatus;
         }
@@ -299,12 +299,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // フレーム数を設定します。
         public CamApiStatus SetAcquisitionFrameCount(int frameCount)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameCount, camHandle=0x{0}, frameCount={1}", parent.camHandle.ToString("X16"), frameCount.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameCount, camHandle=0x{0}, frameCount={1}", parent.camHandle.ToString("X16"), frameCount.ToString())); }
 
             // A negative frame count wraps to a large unsigned count.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamAcquisitionFrameCount(parent.camHandle, (uint)frameCount);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAcquisitionFrameCount(parent.camHandle, (uint)frameCount);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameCount")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameCount")); }
 
             return parent.lastStatus;
         }
@@ -313,11 +313,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         // フレームレート制御を設定します。
         public CamApiStatus SetAcquisitionFrameRateControl(CameraAcqFrameRateCtrl value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRateControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraAcqFrameRateCtrl)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRateControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraAcqFrameRateCtrl)value)); }
 
-            parent.lastStatus = (CamApiStatus)Module1._SetCamAcquisitionFrameRateControl(parent.camHandle, (CAM_ACQ_FRAME_RATE_CTRL_TYPE)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAcquisitionFrameRateControl(parent.camHandle, (CAM_ACQ_FRAME_RATE_CTRL_TYPE)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameRateControl")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameRateControl")); }
 
             return parent.lastStatus;
         }
@@ -327,13 +327,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             // "F9" logs nine decimal places using the current culture. For example, 29.97 logs as
             // 29.970000000, or with a comma separator under some cultures.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRate, camHandle=0x{0}, frameRate={1}", parent.camHandle.ToString("X16"), frameRate.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRate, camHandle=0x{0}, frameRate={1}", parent.camHandle.ToString("X16"), frameRate.ToString("F9"))); }
 
             // The double goes to the driver unrounded. The nine-digit log text is formatting only
             // and does not limit precision.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamAcquisitionFrameRate(parent.camHandle, frameRate);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAcquisitionFrameRate(parent.camHandle, frameRate);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameRate")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetAcquisitionFrameRate")); }
 
             return parent.lastStatus;
         }
@@ -342,12 +342,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 画像バッファモードを設定します。
         public CamApiStatus SetImageBufferMode(CameraImageBufferMode mode)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetImageBufferMode, camHandle=0x{0}, mode={1}", parent.camHandle.ToString("X16"), (CameraImageBufferMode)mode)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageBufferMode, camHandle=0x{0}, mode={1}", parent.camHandle.ToString("X16"), (CameraImageBufferMode)mode)); }
 
             // The buffer mode enum must match the native enum numerically.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamImageBufferMode(parent.camHandle, (CAM_IMAGE_BUFFER_MODE_TYPE)mode);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamImageBufferMode(parent.camHandle, (CAM_IMAGE_BUFFER_MODE_TYPE)mode);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetImageBufferMode")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetImageBufferMode")); }
 
             return parent.lastStatus;
         }
@@ -356,13 +356,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 画像バッファの読み出しを実行します。
         public CamApiStatus ExecuteImageBufferRead()
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteImageBufferRead, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteImageBufferRead, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
 
             // This call takes no parameters beyond the handle. Whatever the read does happens on
             // the driver side; the result is only the status.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamImageBufferRead(parent.camHandle);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamImageBufferRead(parent.camHandle);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteImageBufferRead")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteImageBufferRead")); }
 
             return parent.lastStatus;
         }
@@ -371,13 +371,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーモードを設定します。
         public CamApiStatus SetTriggerMode([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerMode, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerMode, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // This switches trigger mode on or off. The sequence, source and activation setters
             // below are separate calls, each with its own status.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerMode(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerMode(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerMode")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerMode")); }
 
             return parent.lastStatus;
         }
@@ -386,12 +386,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーシーケンスを設定します。
         public CamApiStatus SetTriggerSequence(CameraTriggerSequence sequence)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerSequence, camHandle=0x{0}, sequence={1}", parent.camHandle.ToString("X16"), (CameraTriggerSequence)sequence)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSequence, camHandle=0x{0}, sequence={1}", parent.camHandle.ToString("X16"), (CameraTriggerSequence)sequence)); }
 
             // The trigger sequence enum is cast straight to the native enum type.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerSequence(parent.camHandle, (CAM_TRIGGER_SEQUENCE_TYPE)sequence);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerSequence(parent.camHandle, (CAM_TRIGGER_SEQUENCE_TYPE)sequence);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerSequence")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerSequence")); }
 
             return parent.lastStatus;
         }
@@ -400,12 +400,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーソースを設定します。
         public CamApiStatus SetTriggerSource(CameraTriggerSource source)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerSource, camHandle=0x{0}, source={1}", parent.camHandle.ToString("X16"), (CameraTriggerSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSource, camHandle=0x{0}, source={1}", parent.camHandle.ToString("X16"), (CameraTriggerSource)source)); }
 
             // The trigger source enum is cast straight to the native enum type.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerSource(parent.camHandle, (CAM_TRIGGER_SOURCE_TYPE)source);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerSource(parent.camHandle, (CAM_TRIGGER_SOURCE_TYPE)source);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerSource")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerSource")); }
 
             return parent.lastStatus;
         }
@@ -414,12 +414,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガー追加パラメータを設定します。
         public CamApiStatus SetTriggerAdditionalParameter(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerAdditionalParameter, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerAdditionalParameter, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The additional parameter is an int reinterpreted as uint; negative values wrap.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerAdditionalParameter(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerAdditionalParameter(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerAdditionalParameter")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerAdditionalParameter")); }
 
             return parent.lastStatus;
         }
@@ -428,13 +428,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガー遅延を設定します。
         public CamApiStatus SetTriggerDelay(double microseconds)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerDelay, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerDelay, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
 
             // The delay is forwarded in the same unit the caller used, with no conversion on this
             // side.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerDelay(parent.camHandle, microseconds);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerDelay(parent.camHandle, microseconds);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerDelay")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerDelay")); }
 
             return parent.lastStatus;
         }
@@ -443,13 +443,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ソフトウェアトリガーを実行します。
         public CamApiStatus ExecuteSoftwareTrigger()
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteSoftwareTrigger, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteSoftwareTrigger, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
 
             // Each call issues one software trigger, and the returned status reports only whether
             // the driver accepted it.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamSoftwareTrigger(parent.camHandle);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamSoftwareTrigger(parent.camHandle);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteSoftwareTrigger")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteSoftwareTrigger")); }
 
             return parent.lastStatus;
         }
@@ -458,11 +458,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーアクティベーションを設定します。
         public CamApiStatus SetTriggerActivation(CameraTriggerActivation activation)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTriggerActivation, camHandle=0x{0}, activation={1}", parent.camHandle.ToString("X16"), (CameraTriggerActivation)activation)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerActivation, camHandle=0x{0}, activation={1}", parent.camHandle.ToString("X16"), (CameraTriggerActivation)activation)); }
 
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTriggerActivation(parent.camHandle, (CAM_TRIGGER_ACTIVATION_TYPE)activation);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerActivation(parent.camHandle, (CAM_TRIGGER_ACTIVATION_TYPE)activation);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTriggerActivation")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTriggerActivation")); }
 
             return parent.lastStatus;
         }
@@ -471,13 +471,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 露光時間モードを設定します。
         public CamApiStatus SetExposureTimeControl(CameraExposureTimeCtrl value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetExposureTimeControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraExposureTimeCtrl)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetExposureTimeControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraExposureTimeCtrl)value)); }
 
             // The exposure control mode and the exposure time are set by separate calls. Each
             // call's status covers only its own write.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamExposureTimeControl(parent.camHandle, (CAM_EXPOSURE_TIME_CONTROL_TYPE)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamExposureTimeControl(parent.camHandle, (CAM_EXPOSURE_TIME_CONTROL_TYPE)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetExposureTimeControl")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetExposureTimeControl")); }
 
             return parent.lastStatus;
         }
@@ -486,12 +486,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 露光時間を設定します。
         public CamApiStatus SetExposureTime(double microseconds)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetExposureTime, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetExposureTime, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
 
             // The time is forwarded in the same unit the caller used, with no scaling.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamExposureTime(parent.camHandle, microseconds);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamExposureTime(parent.camHandle, microseconds);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetExposureTime")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetExposureTime")); }
 
             return parent.lastStatus;
         }
@@ -500,13 +500,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ラインモードを一括で設定します。
         public CamApiStatus SetLineModeAll(UInt32 value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetLineModeAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLineModeAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The full 32-bit value is passed as-is with no cast, so every bit reaches the driver;
             // this setter covers all lines in one call.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamLineModeAll(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLineModeAll(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetLineModeAll")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetLineModeAll")); }
 
             return parent.lastStatus;
         }
@@ -515,12 +515,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ラインインバーターを一括で設定します。
         public CamApiStatus SetLineInverterAll(UInt32 value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetLineInverterAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLineInverterAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // Like SetLineModeAll, the whole UInt32 is forwarded unchanged in a single call.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamLineInverterAll(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLineInverterAll(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetLineInverterAll")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetLineInverterAll")); }
 
             return parent.lastStatus;
         }
@@ -529,13 +529,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザー出力値を一括で設定します。
         public CamApiStatus SetUserOutputValueAll(UInt32 value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetUserOutputValueAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetUserOutputValueAll, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // Like the other *All setters, the whole UInt32 is forwarded unchanged in a single
             // call.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamUserOutputValueAll(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamUserOutputValueAll(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetUserOutputValueAll")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetUserOutputValueAll")); }
 
             return parent.lastStatus;
         }
@@ -546,12 +546,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             // The log labels the source as "sourve"; the text is kept as is so existing log
             // searches still match.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetLineSource, camHandle=0x{0}, selector={1}, sourve={2}", parent.camHandle.ToString("X16"), (CameraLineSelector)selector, (CameraLineSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLineSource, camHandle=0x{0}, selector={1}, sourve={2}", parent.camHandle.ToString("X16"), (CameraLineSelector)selector, (CameraLineSource)source)); }
 
             // Both the selector and the source enum must match their native enums numerically.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamLineSource(parent.camHandle, (CAM_LINE_SELECTOR_TYPE)selector, (CAM_LINE_SOURCE_TYPE)source);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLineSource(parent.camHandle, (CAM_LINE_SELECTOR_TYPE)selector, (CAM_LINE_SOURCE_TYPE)source);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetLineSource")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetLineSource")); }
 
             return parent.lastStatus;
         }
@@ -560,12 +560,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // タイマー発生時間を設定します。
         public CamApiStatus SetTimerDuration(double microseconds)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTimerDuration, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTimerDuration, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
 
             // Timer duration is forwarded unscaled.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTimerDuration(parent.camHandle, microseconds);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTimerDuration(parent.camHandle, microseconds);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTimerDuration")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTimerDuration")); }
 
             return parent.lastStatus;
         }
@@ -574,12 +574,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // タイマー遅延を設定します。
         public CamApiStatus SetTimerDelay(double microseconds)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTimerDelay, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTimerDelay, camHandle=0x{0}, microseconds={1}", parent.camHandle.ToString("X16"), microseconds.ToString("F9"))); }
 
             // Timer delay is forwarded unscaled.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTimerDelay(parent.camHandle, microseconds);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTimerDelay(parent.camHandle, microseconds);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTimerDelay")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTimerDelay")); }
 
             return parent.lastStatus;
         }
@@ -588,12 +588,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // タイマートリガーソースを設定します。
         public CamApiStatus SetTimerTriggerSource(CameraTimerTriggerSource source)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetTimerTriggerSource, camHandle=0x{0}, sourve={1}", parent.camHandle.ToString("X16"), (CameraTimerTriggerSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTimerTriggerSource, camHandle=0x{0}, sourve={1}", parent.camHandle.ToString("X16"), (CameraTimerTriggerSource)source)); }
 
             // The timer trigger source enum is cast straight to the native enum type.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamTimerTriggerSource(parent.camHandle, (CAM_TIMER_TRIGGER_SOURCE_TYPE)source);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTimerTriggerSource(parent.camHandle, (CAM_TIMER_TRIGGER_SOURCE_TYPE)source);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetTimerTriggerSource")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetTimerTriggerSource")); }
 
             return parent.lastStatus;
         }
@@ -602,12 +602,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ゲインを設定します。
         public CamApiStatus SetGain(double gain)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetGain, camHandle=0x{0}, gain={1}", parent.camHandle.ToString("X16"), gain.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetGain, camHandle=0x{0}, gain={1}", parent.camHandle.ToString("X16"), gain.ToString("F9"))); }
 
             // Gain is forwarded as a double with no clamping here.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamGain(parent.camHandle, gain);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamGain(parent.camHandle, gain);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetGain")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetGain")); }
 
             return parent.lastStatus;
         }
@@ -616,12 +616,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ゲインAutoを設定します。
         public CamApiStatus SetGainAuto(CameraGainAuto value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetGainAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraGainAuto)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetGainAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraGainAuto)value)); }
 
             // Only the auto mode is set here; a manual gain value is a separate SetGain call.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamGainAuto(parent.camHandle, (CAM_GAIN_AUTO_TYPE)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamGainAuto(parent.camHandle, (CAM_GAIN_AUTO_TYPE)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetGainAuto")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetGainAuto")); }
 
             return parent.lastStatus;
         }
@@ -630,12 +630,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ブラックレベルを設定します。
         public CamApiStatus SetBlackLevel(double blackLevel)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetBlackLevel, camHandle=0x{0}, blackLevel={1}", parent.camHandle.ToString("X16"), blackLevel.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBlackLevel, camHandle=0x{0}, blackLevel={1}", parent.camHandle.ToString("X16"), blackLevel.ToString("F9"))); }
 
             // Black level is forwarded unclamped.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamBlackLevel(parent.camHandle, blackLevel);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBlackLevel(parent.camHandle, blackLevel);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetBlackLevel")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetBlackLevel")); }
 
             return parent.lastStatus;
         }
@@ -644,12 +644,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Gammaを設定します。
         public CamApiStatus SetGamma(double gamma)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetGamma, camHandle=0x{0}, gamma={1}", parent.camHandle.ToString("X16"), gamma.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetGamma, camHandle=0x{0}, gamma={1}", parent.camHandle.ToString("X16"), gamma.ToString("F9"))); }
 
             // Gamma is forwarded unclamped; zero or negative values reach the driver unchanged.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamGamma(parent.camHandle, gamma);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamGamma(parent.camHandle, gamma);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetGamma")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetGamma")); }
 
             return parent.lastStatus;
         }
@@ -659,12 +659,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         public CamApiStatus SetBalanceRatio(CameraBalanceRatioSelector selector, ref double value)
         {
             // The value is a ref parameter, so callers must pass an assignable variable.
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetBalanceRatio, camHandle=0x{0}, selector={1}, value={2}", parent.camHandle.ToString("X16"), (CameraBalanceRatioSelector)selector, value.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceRatio, camHandle=0x{0}, selector={1}, value={2}", parent.camHandle.ToString("X16"), (CameraBalanceRatioSelector)selector, value.ToString("F9"))); }
 
             // The driver receives a copy of the current value.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamBalanceRatio(parent.camHandle, (CAM_BALANCE_RATIO_SELECTOR_TYPE)selector, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBalanceRatio(parent.camHandle, (CAM_BALANCE_RATIO_SELECTOR_TYPE)selector, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetBalanceRatio")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetBalanceRatio")); }
 
             return parent.lastStatus;
         }
@@ -673,13 +673,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ホワイトバランスAutoを設定します。
         public CamApiStatus SetBalanceWhiteAuto(CameraBalanceWhiteAuto value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetBalanceWhiteAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraBalanceWhiteAuto)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceWhiteAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraBalanceWhiteAuto)value)); }
 
             // Only the auto white balance mode is set here. Per-channel ratios go through
             // SetBalanceRatio.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamBalanceWhiteAuto(parent.camHandle, (CAM_BALANCE_WHITE_AUTO_TYPE)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBalanceWhiteAuto(parent.camHandle, (CAM_BALANCE_WHITE_AUTO_TYPE)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetBalanceWhiteAuto")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetBalanceWhiteAuto")); }
 
             return parent.lastStatus;
         }
@@ -688,12 +688,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Hueを設定します。
         public CamApiStatus SetHue(double hue)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetHue, camHandle=0x{0}, hue={1}", parent.camHandle.ToString("X16"), hue.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetHue, camHandle=0x{0}, hue={1}", parent.camHandle.ToString("X16"), hue.ToString("F9"))); }
 
             // Hue is forwarded unclamped.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamHue(parent.camHandle, hue);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamHue(parent.camHandle, hue);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetHue")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetHue")); }
 
             return parent.lastStatus;
         }
@@ -702,12 +702,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Saturationを設定します。
         public CamApiStatus SetSaturation(double saturation)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetSaturation, camHandle=0x{0}, saturation={1}", parent.camHandle.ToString("X16"), saturation.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetSaturation, camHandle=0x{0}, saturation={1}", parent.camHandle.ToString("X16"), saturation.ToString("F9"))); }
 
             // Saturation is forwarded unclamped.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamSaturation(parent.camHandle, saturation);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamSaturation(parent.camHandle, saturation);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetSaturation")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetSaturation")); }
 
             return parent.lastStatus;
         }
@@ -716,12 +716,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // Sharpnessを設定します。
         public CamApiStatus SetSharpness(int sharpness)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetSharpness, camHandle=0x{0}, sharpness={1}", parent.camHandle.ToString("X16"), sharpness.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetSharpness, camHandle=0x{0}, sharpness={1}", parent.camHandle.ToString("X16"), sharpness.ToString())); }
 
             // A negative sharpness wraps to a large unsigned value.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamSharpness(parent.camHandle, (uint)sharpness);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamSharpness(parent.camHandle, (uint)sharpness);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetSharpness")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetSharpness")); }
 
             return parent.lastStatus;
         }
@@ -730,13 +730,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // カラーコレクションマトリクスを設定します。
         public CamApiStatus SetColorCorrectionMatrix(CameraColorCorrectionMatrixSelector selector, double matrix)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetColorCorrectionMatrix, camHandle=0x{0}, selector={1}, matrix={2}", parent.camHandle.ToString("X16"), (CameraColorCorrectionMatrixSelector)selector, matrix.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetColorCorrectionMatrix, camHandle=0x{0}, selector={1}, matrix={2}", parent.camHandle.ToString("X16"), (CameraColorCorrectionMatrixSelector)selector, matrix.ToString("F9"))); }
 
             // One matrix element is written per call; the selector picks the element and must
             // match the native enum numerically.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamColorCorrectionMatrix(parent.camHandle, (CAM_COLOR_CORRECTION_MATRIX_TYPE)selector, matrix);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamColorCorrectionMatrix(parent.camHandle, (CAM_COLOR_CORRECTION_MATRIX_TYPE)selector, matrix);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetColorCorrectionMatrix")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetColorCorrectionMatrix")); }
 
             return parent.lastStatus;
         }
@@ -745,13 +745,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // LUTの有効／無効を設定します。
         public CamApiStatus SetLutEnable([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetLutEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLutEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // This enables or disables the table. Entries are written with SetLutValue, one call
             // per index.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamLutEnable(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLutEnable(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetLutEnable")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetLutEnable")); }
 
             return parent.lastStatus;
         }
@@ -760,14 +760,14 @@ namespace Calrevia.CalreviaCamAPI.NET
         // LUT値を設定します。
         public CamApiStatus SetLutValue(int index, int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetLutValue, camHandle=0x{0}, index={1}, value={2}", parent.camHandle.ToString("X16"), index.ToString(), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLutValue, camHandle=0x{0}, index={1}, value={2}", parent.camHandle.ToString("X16"), index.ToString(), value.ToString())); }
 
             // Both the index and the value are converted from int to uint unchecked. For example,
             // index -1 becomes 4294967295, so the driver sees it as out of range, not as the last
             // entry.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamLutValue(parent.camHandle, (uint)index, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLutValue(parent.camHandle, (uint)index, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetLutValue")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetLutValue")); }
 
             return parent.lastStatus;
         }
@@ -776,13 +776,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットのロードを実行します。
         public CamApiStatus ExecuteUserSetLoad(CameraUserSetSelector selector)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetLoad, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetLoad, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
 
             // Loading a user set is a separate driver operation from the individual setters. The
             // returned status covers only the load.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamUserSetLoad(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamUserSetLoad(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteUserSetLoad")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteUserSetLoad")); }
 
             return parent.lastStatus;
         }
@@ -791,13 +791,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットの保存を実行します。
         public CamApiStatus ExecuteUserSetSave(CameraUserSetSelector selector)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
 
             // The save is a single driver call; its status reports whether the driver accepted the
             // save.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamUserSetSave(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamUserSetSave(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteUserSetSave")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteUserSetSave")); }
 
             return parent.lastStatus;
         }
@@ -806,13 +806,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットへのクイック保存を実行します。
         public CamApiStatus ExecuteUserSetQuickSave(CameraUserSetSelector selector)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetQuickSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetQuickSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
 
             // The quick save uses the same selector enum as the normal save but its own native
             // entry point.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamUserSetQuickSave(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamUserSetQuickSave(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteUserSetQuickSave")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteUserSetQuickSave")); }
 
             return parent.lastStatus;
         }
@@ -821,13 +821,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットの保存と電源On時に起動するユーザーセット設定を実行します。
         public CamApiStatus ExecuteUserSetSaveAndSetDefault(CameraUserSetSelector selector)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSaveAndSetDefault, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSaveAndSetDefault, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
 
             // One native call both saves the set and makes it the power-on default, instead of two
             // separate calls with separate statuses.
-            parent.lastStatus = (CamApiStatus)Module1._ExecuteCamUserSetSaveAndSetDefault(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._ExecuteCamUserSetSaveAndSetDefault(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:ExecuteUserSetSaveAndSetDefault")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:ExecuteUserSetSaveAndSetDefault")); }
 
             return parent.lastStatus;
         }
@@ -836,13 +836,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 電源On時に起動するユーザーセットを設定します。
         public CamApiStatus SetUserSetDefault(CameraUserSetSelector selector)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetUserSetDefault, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetUserSetDefault, camHandle=0x{0}", parent.camHandle.ToString("X16"))); }
 
             // The ENTER log line for this method does not include the selector. The selector is
             // still passed to the driver.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamUserSetDefault(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamUserSetDefault(parent.camHandle, (CAM_USER_SET_SELECTOR_TYPE)selector);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetUserSetDefault")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetUserSetDefault")); }
 
             return parent.lastStatus;
         }
@@ -850,13 +850,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // シーケンシャルシャッター機能の有効/無効を設定します。
         public CamApiStatus SetSequentialShutterEnable([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // This enables or disables the sequence. Its length and entries are set by the two
             // methods below.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamSequentialShutterEnable(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamSequentialShutterEnable(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetSequentialShutterEnable")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetSequentialShutterEnable")); }
 
             return parent.lastStatus;
         }
@@ -864,12 +864,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // シーケンシャルシャッターの終了場所を設定します。
         public CamApiStatus SetSequentialShutterTerminateAt(int value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterTerminateAt, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterTerminateAt, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // A negative terminate position wraps to a large unsigned value.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamSequentialShutterTerminateAt(parent.camHandle, (uint)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamSequentialShutterTerminateAt(parent.camHandle, (uint)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetSequentialShutterTerminateAt")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetSequentialShutterTerminateAt")); }
 
             return parent.lastStatus;
         }
@@ -877,13 +877,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // シーケンシャルシャッターのエントリー設定を行います。 
         public CamApiStatus SetSequentialShutterEntry(int index, int entry)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterEntry, camHandle=0x{0}, index={1}, entry={2}", parent.camHandle.ToString("X16"), index.ToString(), entry.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetSequentialShutterEntry, camHandle=0x{0}, index={1}, entry={2}", parent.camHandle.ToString("X16"), index.ToString(), entry.ToString())); }
 
             // The index and entry are both converted unchecked. Negative values wrap to large
             // unsigned numbers.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamSequentialShutterEntry(parent.camHandle, (uint)index, (uint)entry);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamSequentialShutterEntry(parent.camHandle, (uint)index, (uint)entry);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetSequentialShutterEntry")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetSequentialShutterEntry")); }
 
             return parent.lastStatus;
         }
@@ -892,12 +892,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         public CamApiStatus SetChunkModeActive([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetChunkModeActive, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetChunkModeActive, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // The chunk mode flag is forwarded as a bool.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamChunkModeActive(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamChunkModeActive(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetChunkModeActive")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetChunkModeActive")); }
 
             return parent.lastStatus;
         }
@@ -905,12 +905,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // アンチグリッチ時間を設定します。
         public CamApiStatus SetAntiGlitch(double value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetAntiGlitch, camHandle=0x{0}, AntiGlitch={1}", parent.camHandle.ToString("X16"), value.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAntiGlitch, camHandle=0x{0}, AntiGlitch={1}", parent.camHandle.ToString("X16"), value.ToString("F9"))); }
 
             // The anti-glitch time is forwarded unscaled.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamAntiGlitch(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAntiGlitch(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetAntiGlitch")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetAntiGlitch")); }
 
             return parent.lastStatus;
         }
@@ -919,12 +919,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // アンチチャタリング時間を設定します。
         public CamApiStatus SetAntiChattering(double value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetAntiChattering, camHandle=0x{0}, AntiChattering={1}", parent.camHandle.ToString("X16"), value.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAntiChattering, camHandle=0x{0}, AntiChattering={1}", parent.camHandle.ToString("X16"), value.ToString("F9"))); }
 
             // The anti-chattering time is forwarded unscaled.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamAntiChattering(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAntiChattering(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetAntiChattering")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetAntiChattering")); }
 
             return parent.lastStatus;
         }
@@ -933,12 +933,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // フレーム同期を設定します。
         public CamApiStatus SetFrameSynchronization(CameraFrameSynchronization value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetFrameSynchronization, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraFrameSynchronization)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetFrameSynchronization, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraFrameSynchronization)value)); }
 
             // The frame synchronization enum must match the native enum numerically.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamFrameSynchronization(parent.camHandle, (CAM_FRAME_SYNCHRONIZATION_TYPE)value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamFrameSynchronization(parent.camHandle, (CAM_FRAME_SYNCHRONIZATION_TYPE)value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetFrameSynchronization")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetFrameSynchronization")); }
 
             return parent.lastStatus;
         }
@@ -947,13 +947,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 欠損画素補間の有効／無効を設定します。
         public CamApiStatus SetDpcEnable([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetDpcEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetDpcEnable, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value.ToString())); }
 
             // This enables or disables correction. The list of pixels is set with SetDpcNumber and
             // SetDpcPosition.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamDpcEnable(parent.camHandle, value);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamDpcEnable(parent.camHandle, value);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetDpcEnable")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetDpcEnable")); }
 
             return parent.lastStatus;
         }
@@ -962,12 +962,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 登録する欠損画素の登録数を設定します。
         public CamApiStatus SetDpcNumber(int number)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetDpcNumber, camHandle=0x{0}, number={1}", parent.camHandle.ToString("X16"), number.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetDpcNumber, camHandle=0x{0}, number={1}", parent.camHandle.ToString("X16"), number.ToString())); }
 
             // A negative count wraps to a large unsigned count.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamDpcNumber(parent.camHandle, (uint)number);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamDpcNumber(parent.camHandle, (uint)number);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetDpcNumber")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetDpcNumber")); }
 
             return parent.lastStatus;
         }
@@ -976,13 +976,13 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 欠損画素の個別フラグを設定します。
         public CamApiStatus SetDpcPosition(int index, int entryX, int entryY)
         {
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(CamApiStatus.Success, String.Format("ENTER:SetDpcPosition, camHandle=0x{0}, index={1}, entryX={2}, entryY={3}", parent.camHandle.ToString("X16"), index.ToString(), entryX.ToString(), entryY.ToString())); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetDpcPosition, camHandle=0x{0}, index={1}, entryX={2}, entryY={3}", parent.camHandle.ToString("X16"), index.ToString(), entryX.ToString(), entryY.ToString())); }
 
             // The index and both coordinates are converted from int to uint unchecked. For
             // example, entryX = -1 reaches the driver as 4294967295.
-            parent.lastStatus = (CamApiStatus)Module1._SetCamDpcPosition(parent.camHandle, (uint)index, (uint)entryX, (uint)entryY);
+            parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamDpcPosition(parent.camHandle, (uint)index, (uint)entryX, (uint)entryY);
 
-            if (Module1.g_bLogInit) { Module1.fn_log_printf(parent.lastStatus, String.Format("EXIT:SetDpcPosition")); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(parent.lastStatus, String.Format("EXIT:SetDpcPosition")); }
 
             return parent.lastStatus;
         }

@@ -95,6 +95,21 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
         /// <summary>
+        /// Closes the Camera when it is open and disposes the helper objects.
+        /// </summary>
+        private void FinalizeInternal()
+        {
+            if (this.isOpen)
+            {
+                Close();
+            }
+            camStream.Dispose();
+            camEvent.Dispose();
+            camControl.Dispose();
+            genApi.Dispose();
+        }
+
+        /// <summary>
         /// This attribute lets exceptions that signal a corrupted process state be caught during
         /// cleanup, because teardown touches native resources.
         /// </summary>
@@ -156,21 +171,137 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
         /// <summary>
+        /// Open the Camera.
+        /// </summary>
+        /// <param name="useGenApi">TRUE to use the GenApi nodemap of the Camera.</param>
+        /// <param name="removedEvent">The event that is set when the Camera is removed; it can be null.</param>
+        /// <param name="accessMode">The access mode of the Camera.</param>
+        /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
+        public unsafe CamApiStatus Open([MarshalAs(UnmanagedType.U1)] bool useGenApi, AutoResetEvent removedEvent, CameraAccessMode accessMode)
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.Open, camIndex={0}, useGenApi={1}, accessMode={2}", this.camIndex, useGenApi, accessMode));
+            }
+            void* removedSignal;
+            void* terminateSignal;
+            CalreviaCamApi._Misc_CreateSignal(&removedSignal);
+            CalreviaCamApi._Misc_CreateSignal(&terminateSignal);
+            ulong handle;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_Open((uint)this.camIndex, &handle, removedSignal, useGenApi, (uint)accessMode);
+            if (lastStatus == CamApiStatus.Success)
+            {
+                this.camHandle = handle;
+                this.removedEvent = removedSignal;
+                this.threadTerminateEvent = terminateSignal;
+                this.isOpen = true;
+                this.isRemoved = false;
+                this.accessMode = accessMode;
+                CameraInfo info = null;
+                if (this.parent.GetCameraInformation(this.camIndex, ref info) == CamApiStatus.Success)
+                {
+                    this.camType = info.CamType;
+                }
+                this.parent.AnnounceOpenCamera(this);
+                this.bMonitoringThreadTerminated = false;
+                this.eventMonitoringThread = new System.Threading.Thread(() => this.MonitorEvents(removedEvent));
+                this.eventMonitoringThread.IsBackground = true;
+                this.eventMonitoringThread.Start();
+            }
+            else
+            {
+                CalreviaCamApi._Misc_CloseSignal(removedSignal);
+                CalreviaCamApi._Misc_CloseSignal(terminateSignal);
+            }
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.Open, camHandle=0x{0}", this.camHandle.ToString("X16")));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
+        /// Waits for the removal of the Camera until the terminate signal comes.
+        /// </summary>
+        private unsafe void MonitorEvents(AutoResetEvent removedEvent)
+        {
+            void** signals = stackalloc void*[2];
+            signals[0] = this.removedEvent;
+            signals[1] = this.threadTerminateEvent;
+            uint index;
+            while (CalreviaCamApi._Misc_WaitForSignals(2, signals, 0xFFFFFFFF, &index) == (int)CamApiStatus.Success && index == 0)
+            {
+                this.isRemoved = true;
+                if (removedEvent != null)
+                {
+                    removedEvent.Set();
+                }
+                raise_Removed(this, EventArgs.Empty);
+            }
+            this.bMonitoringThreadTerminated = true;
+        }
+
+        /// <summary>
+        /// Close the Camera, with its stream and event channels.
+        /// </summary>
+        /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
+        public unsafe CamApiStatus Close()
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.Close, camHandle=0x{0}", this.camHandle.ToString("X16")));
+            }
+            this.closeResetEvent.WaitOne();
+            try
+            {
+                this.camStream.ReleaseInstance();
+                this.camEvent.aid();
+                lastStatus = (CamApiStatus)CalreviaCamApi._Cam_Close(this.camHandle);
+                if (this.eventMonitoringThread != null)
+                {
+                    CalreviaCamApi._Misc_SetSignal(this.threadTerminateEvent);
+                    this.eventMonitoringThread.Join();
+                    this.eventMonitoringThread = null;
+                    CalreviaCamApi._Misc_CloseSignal(this.removedEvent);
+                    CalreviaCamApi._Misc_CloseSignal(this.threadTerminateEvent);
+                    this.removedEvent = (void*)0;
+                    this.threadTerminateEvent = (void*)0;
+                }
+                if (this.isOpen)
+                {
+                    this.isOpen = false;
+                    this.isStartedStrm = false;
+                    this.camHandle = 0;
+                    this.parent.AnnounceCloseCamera(this);
+                }
+            }
+            finally
+            {
+                this.closeResetEvent.Set();
+            }
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.Close"));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
         ///  SetHeartbeat
         /// </summary>
         public CamApiStatus SetHeartbeat([MarshalAs(UnmanagedType.U1)] bool enable, int hbTimeout)
         {
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.SetHeartbeat, camHandle=0x{0}, enable={1}, hbTimeout={2}", this.camHandle.ToString("X16"), enable, hbTimeout));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.SetHeartbeat, camHandle=0x{0}, enable={1}, hbTimeout={2}", this.camHandle.ToString("X16"), enable, hbTimeout));
             }
             // The result is stored in lastStatus before it is returned, so the latest native
             // status can still be read later. A negative timeout is cast to a very large unsigned
             // value.
-            lastStatus = (CamApiStatus)Module1._Cam_SetHeartbeat(this.camHandle, enable, (System.UInt32)hbTimeout); ;
-            if (Module1.g_bLogInit)
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_SetHeartbeat(this.camHandle, enable, (System.UInt32)hbTimeout); ;
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.SetHeartbeat"));
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.SetHeartbeat"));
             }
             return lastStatus;
         }
@@ -180,14 +311,14 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// </summary>
         public CamApiStatus ResetPort()
         {
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPort, camHandle=0x{0}", this.camHandle.ToString("X16")));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPort, camHandle=0x{0}", this.camHandle.ToString("X16")));
             }
-            lastStatus = (CamApiStatus)Module1._Cam_ResetPort(this.camHandle); ;
-            if (Module1.g_bLogInit)
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPort(this.camHandle); ;
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPort"));
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPort"));
             }
             return lastStatus;
         }
@@ -197,16 +328,16 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// </summary>
         public CamApiStatus AbortPipe(U3vCameraPipe pipe)
         {
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.AbortPipe, camHandle=0x{0}, pipe={1}", this.camHandle.ToString("X16"), pipe));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.AbortPipe, camHandle=0x{0}, pipe={1}", this.camHandle.ToString("X16"), pipe));
             }
             // U3vCameraPipe is cast straight to the native flag type, so the numbers of the two
             // enums must stay the same.
-            lastStatus = (CamApiStatus)Module1._Cam_AbortPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
-            if (Module1.g_bLogInit)
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_AbortPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.AbortPipe"));
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.AbortPipe"));
             }
             return lastStatus;
         }
@@ -216,14 +347,14 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// </summary>
         public CamApiStatus ResetPipe(U3vCameraPipe pipe)
         {
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPipe, camHandle=0x{0}, pipe={1}", this.camHandle.ToString("X16"), pipe));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPipe, camHandle=0x{0}, pipe={1}", this.camHandle.ToString("X16"), pipe));
             }
-            lastStatus = (CamApiStatus)Module1._Cam_ResetPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
-            if (Module1.g_bLogInit)
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPipe"));
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPipe"));
             }
             return lastStatus;
         }

@@ -249,6 +249,160 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
 
+        //! Method :  Create the CameraEvent object of a camera device
+        internal CameraEvent(CameraDevice sender)
+        {
+            this.parent = sender;
+            int count = Enum.GetValues(typeof(CameraEventType)).Length;
+            this.m_arrayFp = new CallbackCameraEventReceivedEventHandler[count];
+            this.m_arrayGch = new GCHandle[count];
+            this.m_arrayIp = new IntPtr[count];
+            this.m_arrayActivatedFlg = new bool[count];
+        }
+
+        //! Method :  Open a CameraEvent object with a number of events to be queued
+        public unsafe CamApiStatus Open(int eventNum)
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Open, camHandle=0x{0}, eventNum={1}", this.parent.camHandle.ToString("X16"), eventNum));
+            }
+            ulong handle = 0;
+            this.parent.lastStatus = (CamApiStatus)CalreviaCamApi._Evt_Open(this.parent.camHandle, &handle, (uint)eventNum);
+            if (this.parent.lastStatus == CamApiStatus.Success)
+            {
+                this.eventHandle = handle;
+                this.eventNum = eventNum;
+            }
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Open, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
+            }
+            return this.parent.lastStatus;
+        }
+
+        //! Method :  Close a CameraEvent object, deactivating the active events
+        public CamApiStatus Close()
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Close, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
+            }
+            for (int i = 0; i < this.m_arrayActivatedFlg.Length; i++)
+            {
+                if (this.m_arrayActivatedFlg[i])
+                {
+                    this.DeactivateEvent((CameraEventType)i);
+                }
+            }
+            this.parent.lastStatus = (CamApiStatus)CalreviaCamApi._Evt_Close(this.eventHandle);
+            this.eventHandle = 0;
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Close"));
+            }
+            return this.parent.lastStatus;
+        }
+
+        //! Method :  Close the CameraEvent object when it is open
+        internal void aid()
+        {
+            if (this.eventHandle != 0)
+            {
+                this.Close();
+            }
+        }
+
+        //! Method :  The AutoResetEvent field of an event type
+        private ref AutoResetEvent ReceivedEventOf(CameraEventType eventType)
+        {
+            switch (eventType)
+            {
+                case CameraEventType.FrameTrigger: return ref this.frameTriggerAutoResetEvent;
+                case CameraEventType.FrameTriggerError: return ref this.frameTriggerErrorAutoResetEvent;
+                case CameraEventType.FrameTriggerWait: return ref this.frameTriggerWaitAutoResetEvent;
+                case CameraEventType.FrameTransferStart: return ref this.frameTransferStartAutoResetEvent;
+                case CameraEventType.FrameTransferEnd: return ref this.frameTransferEndAutoResetEvent;
+                case CameraEventType.ExposureStart: return ref this.exposureStartAutoResetEvent;
+                case CameraEventType.ExposureEnd: return ref this.exposureEndAutoResetEvent;
+                case CameraEventType.Timer0Start: return ref this.timer0StartAutoResetEvent;
+                case CameraEventType.Timer0End: return ref this.timer0EndAutoResetEvent;
+                case CameraEventType.ALCLatestInformation: return ref this.alcLatestInformationAutoResetEvent;
+                default: return ref this.alcConvergedAutoResetEvent;
+            }
+        }
+
+        //! Method :  Called by the camera driver when an event of a type is received
+        private void OnEventReceived(CameraEventType eventType)
+        {
+            AutoResetEvent receivedEvent = this.ReceivedEventOf(eventType);
+            if (receivedEvent != null)
+            {
+                receivedEvent.Set();
+            }
+            switch (eventType)
+            {
+                case CameraEventType.FrameTrigger: this.raise_FrameTriggerReceived(this, EventArgs.Empty); break;
+                case CameraEventType.FrameTriggerError: this.raise_FrameTriggerErrorReceived(this, EventArgs.Empty); break;
+                case CameraEventType.FrameTriggerWait: this.raise_FrameTriggerWaitReceived(this, EventArgs.Empty); break;
+                case CameraEventType.FrameTransferStart: this.raise_FrameTransferStartReceived(this, EventArgs.Empty); break;
+                case CameraEventType.FrameTransferEnd: this.raise_FrameTransferEndReceived(this, EventArgs.Empty); break;
+                case CameraEventType.ExposureStart: this.raise_ExposureStartReceived(this, EventArgs.Empty); break;
+                case CameraEventType.ExposureEnd: this.raise_ExposureEndReceived(this, EventArgs.Empty); break;
+                case CameraEventType.Timer0Start: this.raise_Timer0StartReceived(this, EventArgs.Empty); break;
+                case CameraEventType.Timer0End: this.raise_Timer0EndReceived(this, EventArgs.Empty); break;
+                case CameraEventType.ALCLatestInformation: this.raise_ALCLatestInformationReceived(this, EventArgs.Empty); break;
+                case CameraEventType.ALCConverged: this.raise_ALCConvergedReceived(this, EventArgs.Empty); break;
+            }
+        }
+
+        //! Method :  Activate an event type with a callback kept alive until it is deactivated
+        private unsafe CamApiStatus ActivateEvent(CameraEventType eventType, AutoResetEvent receivedEvent)
+        {
+            int i = (int)eventType;
+            if ((i < 0) || (i >= this.m_arrayActivatedFlg.Length))
+            {
+                return CamApiStatus.InvalidParameter;
+            }
+            if (this.m_arrayActivatedFlg[i])
+            {
+                return CamApiStatus.AlreadyActivated;
+            }
+            // The AutoResetEvent is in place before the first callback can come.
+            this.ReceivedEventOf(eventType) = receivedEvent;
+            CallbackCameraEventReceivedEventHandler callback = (hCam, hEvt, pContext) => this.OnEventReceived(eventType);
+            IntPtr ip = Marshal.GetFunctionPointerForDelegate(callback);
+            CamApiStatus status = (CamApiStatus)CalreviaCamApi._Evt_Activate(this.eventHandle, (uint)i, ip.ToPointer(), 0);
+            if (status == CamApiStatus.Success)
+            {
+                this.m_arrayFp[i] = callback;
+                this.m_arrayGch[i] = GCHandle.Alloc(callback);
+                this.m_arrayIp[i] = ip;
+                this.m_arrayActivatedFlg[i] = true;
+            }
+            return status;
+        }
+
+        //! Method :  Deactivate an event type and release its callback
+        private CamApiStatus DeactivateEvent(CameraEventType eventType)
+        {
+            int i = (int)eventType;
+            if ((i < 0) || (i >= this.m_arrayActivatedFlg.Length))
+            {
+                return CamApiStatus.InvalidParameter;
+            }
+            CamApiStatus status = (CamApiStatus)CalreviaCamApi._Evt_Deactivate(this.eventHandle, (uint)i);
+            if (this.m_arrayActivatedFlg[i])
+            {
+                this.m_arrayGch[i].Free();
+                this.m_arrayFp[i] = null;
+                this.m_arrayIp[i] = IntPtr.Zero;
+                this.m_arrayActivatedFlg[i] = false;
+                this.ReceivedEventOf(eventType) = null;
+            }
+            return status;
+        }
+
         /// <summary>
         /// Shares its cleanup with Dispose(bool) through aid(), so release logic lives in one
         /// place.
@@ -271,11 +425,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             // Logging is checked before each write, so string.Format is only evaluated when
             // logging is on.
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
                 // X16 pads the handle to 16 hex digits, so a handle of 416 is logged as
                 // 0x00000000000001A0.
-                Module1.LogGet(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Activate, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Activate, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
             }
 
             // The status is stored on the parent CameraDevice as well as returned. Every Activate
@@ -283,11 +437,11 @@ namespace Calrevia.CalreviaCamAPI.NET
             // it right after the call.
             this.parent.lastStatus = this.ActivateEvent(eventType, receivedEvent); //Execute Activate()
 
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
                 // The EXIT entry carries the status from this call, so a failed activation can be
                 // matched to its ENTER line in the log.
-                Module1.LogGet(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Activate", new object[0]));
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Activate", new object[0]));
             }
 
             return this.parent.lastStatus;
@@ -304,17 +458,17 @@ namespace Calrevia.CalreviaCamAPI.NET
         //! Method :  Deactivate a CameraEvent object
         public CamApiStatus Deactivate(CameraEventType eventType)
         {
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.LogGet(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Deactivate, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraEvent.Deactivate, eventHandle=0x{0}", this.eventHandle.ToString("X16")));
             }
 
             // Same status rule as Activate: the result replaces the parent's lastStatus.
             this.parent.lastStatus = this.DeactivateEvent(eventType); //Execute Deactivate()
 
-            if (Module1.g_bLogInit)
+            if (CalreviaCamApi.g_bLogInit)
             {
-                Module1.LogGet(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Deactivate", new object[0]));
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Deactivate", new object[0]));
             }
 
             return this.parent.lastStatus;

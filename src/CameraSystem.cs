@@ -23,7 +23,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             createCamList.Clear();
             // The native system is shared through a process-wide reference count. Every instance
             // created must be disposed exactly once, or the count never gets back to zero.
-            Module1.nRefInitiallize++;
+            CalreviaCamApi.nRefInitiallize++;
             CalreviaLog.OpenDebugLog();
         }
 
@@ -37,8 +37,8 @@ namespace Calrevia.CalreviaCamAPI.NET
             // Only the last instance to be disposed terminates the native system and closes the
             // log. For example, with two instances, the first Dispose brings the count to 1 and
             // does nothing more.
-            Module1.nRefInitiallize--;
-            if (Module1.nRefInitiallize == 0)
+            CalreviaCamApi.nRefInitiallize--;
+            if (CalreviaCamApi.nRefInitiallize == 0)
             {
                 Terminate();
                 CalreviaLog.CloseDebugLog();
@@ -47,8 +47,8 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         private void FinalizeInternal()
         {
-            Module1.nRefInitiallize--;
-            if (Module1.nRefInitiallize == 0)
+            CalreviaCamApi.nRefInitiallize--;
+            if (CalreviaCamApi.nRefInitiallize == 0)
             {
                 Terminate();
                 CalreviaLog.CloseDebugLog();
@@ -143,18 +143,18 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
         public CamApiStatus Initialize(CameraType cameraType)
         {
-            Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.Initialize, cameraType={0}", cameraType));
+            CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.Initialize, cameraType={0}", cameraType));
             // A zero return from the loader means the DLL loaded; only then can the native
             // initialize be called.
-            if (Module1.CalreviaCamApiDLL_Load() == 0)
+            if (CalreviaCamApi.CalreviaCamApiDLL_Load() == 0)
             {
-                lastStatus = (CamApiStatus)Module1._Sys_Initialize((CAM_TYPE)cameraType);
+                lastStatus = (CamApiStatus)CalreviaCamApi._Sys_Initialize((CAM_TYPE)cameraType);
             }
             else
             {
                 lastStatus = CamApiStatus.DLL_LoadError;
             }
-            Module1.WriteLog(this.lastStatus, string.Format("EXIT:CameraSystem.Initialize"));
+            CalreviaCamApi.WriteLog(this.lastStatus, string.Format("EXIT:CameraSystem.Initialize"));
             return lastStatus;
         }
 
@@ -168,6 +168,117 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
         /// <summary>
+        /// Terminates the System Object. The cameras opened through this object are closed first.
+        /// </summary>
+        /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
+        public CamApiStatus Terminate()
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.Terminate"));
+            }
+            // Each Close removes its device from the list.
+            while (createCamList.Count > 0)
+            {
+                ((CameraDevice)createCamList[0]).Close();
+            }
+            lastStatus = (CamApiStatus)CalreviaCamApi._Sys_Terminate();
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraSystem.Terminate"));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
+        /// Gets the number of the Cameras.
+        /// </summary>
+        /// <param name="cameraNum">The number of the Cameras</param>
+        /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
+        public unsafe CamApiStatus GetNumOfCameras(out int cameraNum)
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.GetNumOfCameras"));
+            }
+            uint count = 0;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Sys_GetNumOfCameras(&count);
+            cameraCount = (int)count;
+            cameraNum = cameraCount;
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraSystem.GetNumOfCameras, cameraNum={0}", cameraNum));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
+        /// Gets the information of a Camera.
+        /// </summary>
+        /// <param name="camIndex">The index of the Camera</param>
+        /// <param name="camInfo">The information of the Camera; it is created when it is null</param>
+        /// <returns>CamApiStatus.Success is returned when the method is success.</returns>
+        public unsafe CamApiStatus GetCameraInformation(int camIndex, ref CameraInfo camInfo)
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.GetCameraInformation, camIndex={0}", camIndex));
+            }
+            _CAM_INFO info;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Sys_GetCameraInformation((uint)camIndex, &info);
+            if (lastStatus == CamApiStatus.Success)
+            {
+                if (camInfo == null)
+                {
+                    camInfo = new CameraInfo();
+                }
+                camInfo.camType = (CameraType)info.camType;
+                camInfo.manufacturer = new string(info.manufacturer);
+                camInfo.modelName = new string(info.modelName);
+                camInfo.serialNumber = new string(info.serialNumber);
+                camInfo.userDefinedName = new string(info.userDefinedName);
+                camInfo.u3vCamInfo = (camInfo.camType == CameraType.TypeU3v) ? new U3vCameraInfo(&info) : null;
+                camInfo.gevCamInfo = (camInfo.camType == CameraType.TypeGev) ? new GevCameraInfo(&info) : null;
+            }
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraSystem.GetCameraInformation"));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
+        /// Generates a CameraDevice of a Camera index.
+        /// </summary>
+        /// <param name="camIndex">The index of the Camera</param>
+        /// <param name="camera">Generated CameraDevice</param>
+        /// <returns>CamApiStatus.Success is returned when it is success.</returns>
+        public CamApiStatus CreateDeviceObject(int camIndex, ref CameraDevice camera)
+        {
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.CreateDeviceObject, camIndex={0}", camIndex));
+            }
+            int numCameras;
+            if (GetNumOfCameras(out numCameras) == CamApiStatus.Success)
+            {
+                if ((camIndex < 0) || (camIndex >= numCameras))
+                {
+                    lastStatus = CamApiStatus.InvalidCameraIndex;
+                }
+                else
+                {
+                    camera = new CameraDevice(this, camIndex);
+                }
+            }
+            if (CalreviaCamApi.g_bLogInit)
+            {
+                CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraSystem.CreateDeviceObject"));
+            }
+            return lastStatus;
+        }
+
+        /// <summary>
         /// Generates a CameraDevice from camera information.
         /// </summary>
         /// <param name="serialNo">Camera information; serialu number</param>
@@ -177,7 +288,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// <returns>CamApiStatus.Success is returned when it is success.</returns>
         public CamApiStatus CreateDeviceObjectFromInfo(string serialNo, string modelName, string userDefinedName, ref CameraDevice camera)
         {
-            Module1.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.CreateDeviceObjectFromInfo, serialNo={0}, modelName={1}, userDefinedName={2})", serialNo, modelName, userDefinedName));
+            CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraSystem.CreateDeviceObjectFromInfo, serialNo={0}, modelName={1}, userDefinedName={2})", serialNo, modelName, userDefinedName));
             int ii;
             int numCameras;
             CameraInfo camInfo;
@@ -189,14 +300,14 @@ namespace Calrevia.CalreviaCamAPI.NET
             // this", while an empty string has to match exactly.
             if ((serialNo == null) && (modelName == null) && (userDefinedName == null))
             {
-                Module1.WriteLog(CamApiStatus.InvalidParameter, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo"));
+                CalreviaCamApi.WriteLog(CamApiStatus.InvalidParameter, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo"));
                 return CamApiStatus.InvalidParameter;
             }
 
             camInfo = null;
             if (CamApiStatus.Success != this.GetNumOfCameras(out numCameras))
             {
-                Module1.WriteLog(CamApiStatus.Unsuccessful, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo"));
+                CalreviaCamApi.WriteLog(CamApiStatus.Unsuccessful, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo"));
                 return CamApiStatus.Unsuccessful;
             }
 
@@ -248,7 +359,7 @@ namespace Calrevia.CalreviaCamAPI.NET
                     {
                         // All the previous Info is matched.
                         int camIndex = ii;
-                        Module1.WriteLog(CamApiStatus.Success, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo, camIndex={0}", camIndex.ToString()));
+                        CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo, camIndex={0}", camIndex.ToString()));
                         // The first camera that matches in enumeration order is opened, so when
                         // several cameras match, the one with the lowest index wins.
                         return this.CreateDeviceObject(ii, ref camera);
@@ -257,7 +368,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             }
 
             // it reaches here only if camera was not found
-            Module1.WriteLog(CamApiStatus.InvalidParameter, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo(NotFound)"));
+            CalreviaCamApi.WriteLog(CamApiStatus.InvalidParameter, string.Format("EXIT:CameraSystem.CreateDeviceObjectFromInfo(NotFound)"));
             // A search that finds nothing returns InvalidParameter, the same code as calling with
             // no criteria at all.
             return CamApiStatus.InvalidParameter;

@@ -61,6 +61,62 @@ namespace Calrevia.CalreviaCamAPI.NET
 
 		#region User APIs
         /// <summary>
+        /// Gets a node of a camera device by its name.
+        /// </summary>
+        /// <param name="nodeName">the name of a node</param>
+        /// <param name="node">the node that is found; null when it is not found</param>
+        /// <returns>the execution status of this method.</returns>
+		public CamApiStatus GetNode(
+			String					nodeName, 
+			out GenApiNode			node)
+		{
+			node = null;
+			if (nodeName == null) 
+			{
+				parent.lastStatus = CamApiStatus.InvalidParameter;
+				if (CalreviaCamApi.g_bLogInit)
+				{
+					CalreviaCamApi.WriteLog(CamApiStatus.Success, 
+						String.Format("ENTER:GetNode"));
+					CalreviaCamApi.WriteLog(parent.lastStatus, 
+						String.Format("EXIT:GetNode"));
+				}
+				return parent.lastStatus;
+			}
+
+			if (CalreviaCamApi.g_bLogInit)
+				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
+					String.Format("ENTER:GetNode, camHandle=0x{0}, nodeName={1}", 
+					((UInt64)(parent.camHandle)).ToString("X16"), 
+					nodeName));
+			IntPtr pszName				= Marshal.StringToHGlobalAnsi(nodeName);
+			UInt64 nodeHandle			= 0;
+			unsafe
+			{
+				try
+				{
+					parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_GetNode(
+								parent.camHandle, 
+								(SByte *)pszName.ToPointer(), 
+								&nodeHandle);
+				}
+				finally
+				{
+					Marshal.FreeHGlobal(pszName);
+				}
+			}
+			if (parent.lastStatus == CamApiStatus.Success)
+			{
+				node = new GenApiNode();
+				node.nodeHandle = nodeHandle;
+			}
+			if (CalreviaCamApi.g_bLogInit)
+				CalreviaCamApi.WriteLog(parent.lastStatus, 
+					String.Format("EXIT:GetNode, nodeHandle=0x{0}", nodeHandle.ToString("X16")));
+			return parent.lastStatus;
+		}
+
+        /// <summary>
         /// Sets an integer value in a Int Node of a camera device.
         /// </summary>
         /// <param name="node">a pointer to a Int node</param>

@@ -42,5 +42,21 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
 				Marshal.FreeHGlobal(ptrI);
 			}
 		}
+
+		/// <summary>
+		/// Opens the API log: the ENTER/EXIT lines are written once the native library loads.
+		/// </summary>
+		internal static void OpenDebugLog()
+		{
+			CalreviaCamApi.g_bLogInit = (CalreviaCamApi.CalreviaCamApiDLL_Load() == 0);
+		}
+
+		/// <summary>
+		/// Closes the API log; no ENTER/EXIT line is written afterwards.
+		/// </summary>
+		internal static void CloseDebugLog()
+		{
+			CalreviaCamApi.g_bLogInit = false;
+		}
     }
 }

@@ -98,7 +98,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
             // The buffer size is cast from int to UInt32 without a range check. A negative size
             // such as -1 reaches the native side as 4294967295. The level goes across as its
             // numeric value, from Debug 0 to Fatal 4.
-            return (CamApiStatus)Module1._Log_InitializeMemEx((CAM_TYPE)this.cameraType,
+            return (CamApiStatus)CalreviaCamApi._Log_InitializeMemEx((CAM_TYPE)this.cameraType,
                                                               (UInt32)(bufferSize),
                                                               (UInt32)(level));
         }
@@ -130,7 +130,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
                 // bAppendMode goes across as a single byte, per the U1 marshalling on the
                 // parameter. The level is cast to UInt32 just as in InitializeMemEx.
                 ret =
-                    (CamApiStatus)Module1._Log_InitializeFileEx((CAM_TYPE)this.cameraType,
+                    (CamApiStatus)CalreviaCamApi._Log_InitializeFileEx((CAM_TYPE)this.cameraType,
                                                                  (sbyte*)pFilename.ToPointer(),
                                                                  bAppendMode,
                                                                  (UInt32)(level));
@@ -156,7 +156,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
         {
             // Stops log output for this camera type only. Other types keep logging, since each
             // call is keyed by the stored camera type.
-            return (CamApiStatus)Module1._Log_TerminateEx((CAM_TYPE)this.cameraType);
+            return (CamApiStatus)CalreviaCamApi._Log_TerminateEx((CAM_TYPE)this.cameraType);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
                 // The status is held in a local variable so that the finally block can free the
                 // copy before the method returns.
                 ret =
-                    (CamApiStatus)Module1._Log_WriteEx((CAM_TYPE)this.cameraType,
+                    (CamApiStatus)CalreviaCamApi._Log_WriteEx((CAM_TYPE)this.cameraType,
                                                         (UInt32)(level),
                                                         (sbyte*)pText.ToPointer());
             }
@@ -202,7 +202,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
         {
             // Moves whatever the memory buffer currently holds to its output destination. It
             // applies only after InitializeMemEx for the same camera type.
-            return (CamApiStatus)Module1._Log_MemFlushEx((CAM_TYPE)this.cameraType);
+            return (CamApiStatus)CalreviaCamApi._Log_MemFlushEx((CAM_TYPE)this.cameraType);
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
                 // MemOutFileEx maps to _Log_OutMemToFileEx. The public name and the native name
                 // differ, so search for both when tracing callers.
                 ret =
-                    (CamApiStatus)Module1._Log_OutMemToFileEx((CAM_TYPE)this.cameraType,
+                    (CamApiStatus)CalreviaCamApi._Log_OutMemToFileEx((CAM_TYPE)this.cameraType,
                                                                (sbyte*)pFilename.ToPointer());
             }
             finally
