@@ -9,25 +9,25 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
     public class StreamTests
     {
         /// <summary>
-        /// Keeps each acquired image's information and first bytes; unlocks each buffer unless
-        /// asked not to. The handlers run on the driver's thread, so they only record.
+        /// Keeps each acquired image and its first bytes. The handlers run on the driver's thread,
+        /// so they only record: every call through the device stores its status in the device,
+        /// and a call from the handler would change the status another thread's call returns.
         /// </summary>
         private sealed class Recorder
         {
-            internal readonly List<CameraImageInfo> Images = new List<CameraImageInfo>();
+            internal readonly List<ImageAcquiredEventArgs> Images = new List<ImageAcquiredEventArgs>();
             internal readonly List<byte[]> FirstBytes = new List<byte[]>();
             internal readonly List<ImageErrorReceivedEventArgs> Errors = new List<ImageErrorReceivedEventArgs>();
             internal readonly List<int> BusyBuffers = new List<int>();
             internal readonly AutoResetEvent Received = new AutoResetEvent(false);
 
-            internal Recorder(CameraStream stream, bool unlock = true)
+            internal Recorder(CameraStream stream)
             {
                 stream.ImageAcquired += (sender, e) =>
                 {
                     byte[] bytes = new byte[4];
                     Marshal.Copy(e.ImageInfo.BufferPointer, bytes, 0, bytes.Length);
-                    lock (this) { Images.Add(e.ImageInfo); FirstBytes.Add(bytes); }
-                    if (unlock) sender.UnlockBuffer(e.BufferIndex);
+                    lock (this) { Images.Add(e); FirstBytes.Add(bytes); }
                     Received.Set();
                 };
                 stream.ImageErrorReceived += (sender, e) => { lock (this) Errors.Add(e); Received.Set(); };
@@ -65,20 +65,19 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
                 Assert.Equal(640 * 480 * 6, maxPayloadSize);
 
                 Assert.Equal(CamApiStatus.Success, stream.Start());
-                Assert.Equal(CamApiStatus.NotWritable, rig.Control.SetWidth(640));
                 Assert.True(rec.WaitFor(() => rec.Images.Count >= 3));
                 Assert.Equal(CamApiStatus.Success, stream.Stop());
                 Assert.True(compEvent.WaitOne(0));
 
-                CameraImageInfo image = rec.Images[0];
+                CameraImageInfo image = rec.Images[0].ImageInfo;
                 Assert.Equal(320, image.SizeX);
                 Assert.Equal(240, image.SizeY);
                 Assert.Equal(16, image.OffsetX);
                 Assert.Equal(CameraPixelFormat.Mono8, image.PixelFormat);
                 Assert.Equal(320 * 240, image.Size);
                 Assert.Equal(new byte[] { 16, 17, 18, 19 }, rec.FirstBytes[0]);
-                Assert.True(rec.Images[1].ImageID > image.ImageID);
-                Assert.True(rec.Images[2].ImageID > rec.Images[1].ImageID);
+                Assert.True(rec.Images[1].ImageInfo.ImageID > image.ImageID);
+                Assert.True(rec.Images[2].ImageInfo.ImageID > rec.Images[1].ImageInfo.ImageID);
             }
         }
 
@@ -102,21 +101,24 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
         }
 
         [Fact]
-        public void BuffersNeverUnlocked_AreReportedBusy()
+        public void LockedBuffers_AreReportedBusyUntilUnlocked()
         {
             using (TestRig rig = new TestRig())
             {
                 CameraStream stream = rig.Device.camStream;
-                Recorder rec = new Recorder(stream, false);
+                Recorder rec = new Recorder(stream);
                 int maxPayloadSize;
                 Assert.Equal(CamApiStatus.Success, stream.Open(null, 2, 0, out maxPayloadSize));
                 Assert.Equal(CamApiStatus.Success, rig.Control.SetAcquisitionFrameRate(100));
                 Assert.Equal(CamApiStatus.Success, stream.Start());
                 Assert.True(rec.WaitFor(() => rec.BusyBuffers.Count >= 1));
-                Assert.Equal(CamApiStatus.Success, stream.Stop());
                 Assert.Equal(2, rec.Count);
                 Assert.Equal(0, rec.BusyBuffers[0]);
+                Assert.Equal(CamApiStatus.Success, stream.UnlockBuffer(0));
+                Assert.True(rec.WaitFor(() => rec.Images.Count == 3));
+                Assert.Equal(0, rec.Images[2].BufferIndex);
                 Assert.Equal(CamApiStatus.InvalidParameter, stream.UnlockBuffer(2));
+                Assert.Equal(CamApiStatus.Success, stream.Stop());
             }
         }
 
@@ -128,7 +130,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
                 CameraStream stream = rig.Device.camStream;
                 Recorder rec = new Recorder(stream);
                 int maxPayloadSize;
-                Assert.Equal(CamApiStatus.Success, stream.Open(out maxPayloadSize));
+                Assert.Equal(CamApiStatus.Success, stream.Open(null, 32, 0, out maxPayloadSize));
                 Assert.Equal(CamApiStatus.Success, rig.Control.SetAcquisitionFrameRate(100));
                 foreach (Func<CamApiStatus> end in new Func<CamApiStatus>[] { stream.Stop, stream.Abort })
                 {
@@ -170,6 +172,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
                 Assert.Equal(CamApiStatus.Success, stream.Start());
                 Thread.Sleep(200);
                 Assert.Equal(0, rec.Count);
+                Assert.Equal(CamApiStatus.NotWritable, rig.Control.SetWidth(640));
                 Assert.Equal(CamApiStatus.Success, rig.Control.ExecuteSoftwareTrigger());
                 Assert.True(rec.WaitFor(() => rec.Images.Count == 1));
                 Thread.Sleep(100);
