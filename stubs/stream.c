@@ -349,6 +349,15 @@ API int32_t _Strm_Open(uint64_t hCam, uint64_t *hStrm, uint32_t *maxPayloadSize,
     return st;
 }
 
+/* Waits for a running callback of the stream, then drops the reference taken by the caller. */
+static void release(sb_stream_t *s)
+{
+    sb_cb_sync(&s->cb);
+    pthread_mutex_lock(&sb_lock);
+    sb_stream_unref_locked(s);
+    pthread_mutex_unlock(&sb_lock);
+}
+
 API int32_t _Strm_Close(uint64_t hStrm)
 {
     pthread_mutex_lock(&sb_lock);
@@ -359,12 +368,7 @@ API int32_t _Strm_Close(uint64_t hStrm)
         sb_stream_close_locked(s);
     }
     pthread_mutex_unlock(&sb_lock);
-    if (s) {
-        sb_cb_sync(&s->cb);
-        pthread_mutex_lock(&sb_lock);
-        sb_stream_unref_locked(s);
-        pthread_mutex_unlock(&sb_lock);
-    }
+    if (s) release(s);
     return st;
 }
 
@@ -380,12 +384,7 @@ static int32_t set_callback(uint64_t hStrm, int kind, uint64_t context, void *fn
     }
     if (s) s->refs++;
     pthread_mutex_unlock(&sb_lock);
-    if (s) {  /* a callback still running on another thread ends before this returns */
-        sb_cb_sync(&s->cb);
-        pthread_mutex_lock(&sb_lock);
-        sb_stream_unref_locked(s);
-        pthread_mutex_unlock(&sb_lock);
-    }
+    if (s) release(s);  /* a callback still running on another thread ends before this returns */
     return st;
 }
 
@@ -455,12 +454,7 @@ static int32_t stop(uint64_t hStrm)
     }
     if (s) s->refs++;
     pthread_mutex_unlock(&sb_lock);
-    if (s) {
-        sb_cb_sync(&s->cb);
-        pthread_mutex_lock(&sb_lock);
-        sb_stream_unref_locked(s);
-        pthread_mutex_unlock(&sb_lock);
-    }
+    if (s) release(s);
     return st;
 }
 
