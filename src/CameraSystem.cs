@@ -182,7 +182,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             {
                 ((CameraDevice)createCamList[0]).Close();
             }
-            lastStatus = (CamApiStatus)CalreviaCamApi._Sys_Terminate();
+            lastStatus = (CalreviaCamApi.CalreviaCamApiDLL_Load() == 0) ? (CamApiStatus)CalreviaCamApi._Sys_Terminate() : CamApiStatus.DLL_LoadError;
             if (CalreviaCamApi.g_bLogInit)
             {
                 CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraSystem.Terminate"));
