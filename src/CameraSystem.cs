@@ -13,6 +13,7 @@ namespace Calrevia.CalreviaCamAPI.NET
     {
         private CamApiStatus lastStatus;
         private int cameraCount;
+        private bool disposed;
         internal readonly System.Collections.ArrayList createCamList = new ArrayList();
 
         /// <summary>
@@ -22,7 +23,8 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             createCamList.Clear();
             // The native system is shared through a process-wide reference count. Every instance
-            // created must be disposed exactly once, or the count never gets back to zero.
+            // created must be disposed, or the count never gets back to zero; a second Dispose of the
+            // same instance does nothing.
             CalreviaCamApi.nRefInitiallize++;
             CalreviaLog.OpenDebugLog();
         }
@@ -65,6 +67,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
             if (disposing)
             {
                 //managed and unmanaged

@@ -100,6 +100,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Tests
             {
                 Assert.Equal(CamApiStatus.Success, first.Initialize());
                 first.Dispose();
+                first.Dispose();
                 int count;
                 Assert.Equal(CamApiStatus.Success, second.GetNumOfCameras(out count));
                 Assert.Equal(2, count);
