@@ -255,7 +255,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             try
             {
                 this.camStream.ReleaseInstance();
-                this.camEvent.aid();
+                this.camEvent.ReleaseInstance();
                 lastStatus = (CamApiStatus)CalreviaCamApi._Cam_Close(this.camHandle);
                 if (this.eventMonitoringThread != null)
                 {

@@ -305,7 +305,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
         //! Method :  Close the CameraEvent object when it is open
-        internal void aid()
+        internal void ReleaseInstance()
         {
             if (this.eventHandle != 0)
             {
@@ -404,12 +404,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         }
 
         /// <summary>
-        /// Shares its cleanup with Dispose(bool) through aid(), so release logic lives in one
+        /// Shares its cleanup with Dispose(bool) through ReleaseInstance(), so release logic lives in one
         /// place.
         /// </summary>
         private void Destructor()
         {
-            this.aid();
+            this.ReleaseInstance();
         }
 
         //! Method :  Open a CameraEvent object
@@ -563,7 +563,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         private CameraEventReceivedEventHandler alcConvergedHandler;
 
         /// <summary>
-        /// Both paths run aid(), so cleanup is the same whether the call comes from Dispose() or
+        /// Both paths run ReleaseInstance(), so cleanup is the same whether the call comes from Dispose() or
         /// from finalization. On the finalizer path, managed objects held in fields may already
         /// have been finalized.
         /// </summary>
@@ -572,16 +572,16 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             if (disposing)
             {
-                this.aid();
+                this.ReleaseInstance();
             }
             else
             {
                 // The try with an empty finally keeps the finalizer path in its own block. It does
-                // not catch anything, so an exception from aid() still goes on to the finalizer
+                // not catch anything, so an exception from ReleaseInstance() still goes on to the finalizer
                 // thread.
                 try
                 {
-                    this.aid();
+                    this.ReleaseInstance();
                 }
                 finally
                 {
@@ -592,10 +592,10 @@ namespace Calrevia.CalreviaCamAPI.NET
         //! Method :  Dispose object
         public void Dispose()
         {
-            // Cleanup runs before SuppressFinalize. If aid() throws, the finalizer is still
+            // Cleanup runs before SuppressFinalize. If ReleaseInstance() throws, the finalizer is still
             // registered and gets another chance later.
             this.Dispose(true);
-            // After explicit disposal the finalizer must not run aid() a second time.
+            // After explicit disposal the finalizer must not run ReleaseInstance() a second time.
             GC.SuppressFinalize(this);
         }
     }
