@@ -588,7 +588,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 		{ 
 			// The default overload passes no completion event, the value 8 and 0 to the full Open
 			// overload.
-			return Open((AutoResetEvent)null, 8, 0, out maxPayloadSize); 
+			return Open(null, 8, 0, out maxPayloadSize); 
 		}
 
         /// <summary>
@@ -610,12 +610,11 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:CameraStream.Start, streamHandle=0x{0}, mode={1}", 
-					((UInt64)(streamHandle)).ToString("X16"),
+					streamHandle.ToString("X16"),
 					mode));
-			CameraDevice pca = parent;
-			// An access mode of 0 is refused with Unsuccessful, and so is a missing parent. When
+			// An access mode of Open is refused with Unsuccessful, and so is a missing parent. When
 			// parent is null the else branch dereferences it, so Start needs a parent.
-			if ((pca != null) && ((Int32)pca.accessMode != 0))
+			if ((parent != null) && (parent.accessMode != CameraAccessMode.Open))
 			{
 				AutoResetEvent aev = compEvent;
 				if (aev != null)
@@ -627,16 +626,15 @@ namespace Calrevia.CalreviaCamAPI.NET
                 parent.lastStatus = (CamApiStatus)CalreviaCamApi._Strm_Start(
 					streamHandle, 
 					(CAM_ACQ_MODE_TYPE)mode);
-				pca = parent;
-                if (pca.lastStatus == CamApiStatus.Success)
+                if (parent.lastStatus == CamApiStatus.Success)
                 {
                     // isStartedStrm becomes true only when the native start reports Success.
-                    pca.isStartedStrm = true;
+                    parent.isStartedStrm = true;
                 }
             }
             else
             {
-                pca.lastStatus = CamApiStatus.Unsuccessful;
+                parent.lastStatus = CamApiStatus.Unsuccessful;
             }
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(parent.lastStatus, 
@@ -662,26 +660,24 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:CameraStream.Stop, streamHandle=0x{0}", 
-					((UInt64)(streamHandle)).ToString("X16")));
+					streamHandle.ToString("X16")));
 			// The same parent and access-mode rule as Start applies.
-			CameraDevice pca = parent;
-			if ((pca != null) && ((Int32)pca.accessMode != 0))
+			if ((parent != null) && (parent.accessMode != CameraAccessMode.Open))
 			{
                 parent.lastStatus = (CamApiStatus)CalreviaCamApi._Strm_Stop(streamHandle);
-				pca = parent;
-                if (pca.lastStatus == CamApiStatus.Success)
+                if (parent.lastStatus == CamApiStatus.Success)
 				{
-					pca.isStartedStrm = false;
+					parent.isStartedStrm = false;
 				}
-				else if (pca.isRemoved)
+				else if (parent.isRemoved)
 				{
-					pca.lastStatus = CamApiStatus.Success;
+					parent.lastStatus = CamApiStatus.Success;
 					parent.isStartedStrm = false;
 				}
 			}
 			else
 			{
-				pca.lastStatus = CamApiStatus.Unsuccessful;
+				parent.lastStatus = CamApiStatus.Unsuccessful;
 			}
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(parent.lastStatus, 
@@ -698,26 +694,24 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:CameraStream.Abort, streamHandle=0x{0}", 
-					((UInt64)(streamHandle)).ToString("X16")));
-			CameraDevice pca = parent;
-			if ((pca != null) && ((Int32)pca.accessMode != 0))
+					streamHandle.ToString("X16")));
+			if ((parent != null) && (parent.accessMode != CameraAccessMode.Open))
 			{
 				parent.lastStatus = (CamApiStatus)CalreviaCamApi._Strm_Abort(
                     streamHandle);
-				pca = parent;
-                if (pca.lastStatus == CamApiStatus.Success)
+                if (parent.lastStatus == CamApiStatus.Success)
 				{
-					pca.isStartedStrm = false;
+					parent.isStartedStrm = false;
 				}
-				else if (pca.isRemoved)
+				else if (parent.isRemoved)
 				{
-					pca.lastStatus = CamApiStatus.Success;
+					parent.lastStatus = CamApiStatus.Success;
 					parent.isStartedStrm = false;
 				}
 			}
 			else
 			{
-				pca.lastStatus = CamApiStatus.Unsuccessful;
+				parent.lastStatus = CamApiStatus.Unsuccessful;
 			}
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(parent.lastStatus, 
@@ -734,7 +728,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success,
 					String.Format("ENTER:CameraStream.UnlockBuffer, streamHandle=0x{0}", 
-					((UInt64)(streamHandle)).ToString("X16")));
+					streamHandle.ToString("X16")));
 			// The index is cast to UInt32, so a negative index becomes a large value; for example
 			// -1 becomes 4294967295.
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Strm_UnlockBuffer(
@@ -761,7 +755,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success,
 					String.Format("ENTER:CameraStream.ChunkAttachBuffer, streamHandle=0x{0}", 
-					((UInt64)(streamHandle)).ToString("X16")));
+					streamHandle.ToString("X16")));
 			// The pointer is handed to native code as it is; the caller keeps the buffer valid and
 			// at least payloadSize bytes long for as long as the library uses it.
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Chunk_AttachBuffer(
@@ -830,7 +824,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             if (CalreviaCamApi.g_bLogInit)
                 CalreviaCamApi.WriteLog(CamApiStatus.Success,
                     String.Format("ENTER:SetApiInternalStrmRingBufferCount, count={0}",
-                    ((UInt32)(count)).ToString()));
+                    count.ToString()));
             // The native result is returned directly and is not stored on any device, because this
             // call is not tied to a camera.
             CamApiStatus s = (CamApiStatus)CalreviaCamApi._Strm_SetApiInternalRingBufferCountEx(count);

@@ -97,7 +97,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             // The "X16" format always prints the handle as 16 upper-case hex digits with leading
             // zeros, so log lines line up. For example, a handle of 0x1A is logged as
             // 000000000000001A.
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageFormatSelector, camHandle=0x{0}, format={1}", parent.camHandle.ToString("X16"), (CameraImageFormat)format)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageFormatSelector, camHandle=0x{0}, format={1}", parent.camHandle.ToString("X16"), format)); }
 
             // The public enum is cast straight to the native enum type, so the two enums must keep
             // the same numeric values. A value with no matching native member is passed through
@@ -270,7 +270,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ピクセルフォーマットを設定します。
         public CamApiStatus SetPixelFormat(CameraPixelFormat pixelFormat)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetPixelFormat, camHandle=0x{0}, pixelFormat={1}", parent.camHandle.ToString("X16"), (CameraPixelFormat)pixelFormat)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetPixelFormat, camHandle=0x{0}, pixelFormat={1}", parent.camHandle.ToString("X16"), pixelFormat)); }
 
             // Unlike the other enum setters, the pixel format is passed as a raw uint. The
             // CameraPixelFormat numeric values are therefore the codes the driver receives.
@@ -285,7 +285,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // テストパターンを設定します。
         public CamApiStatus SetTestPattern(CameraTestPattern testPattern)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTestPattern, camHandle=0x{0}, testPattern={1}", parent.camHandle.ToString("X16"), (CameraTestPattern)testPattern)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTestPattern, camHandle=0x{0}, testPattern={1}", parent.camHandle.ToString("X16"), testPattern)); }
 
             // The test pattern enum must match the native enum numerically.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTestPattern(parent.camHandle, (CAM_TEST_PATTERN_TYPE)testPattern);
@@ -313,7 +313,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // フレームレート制御を設定します。
         public CamApiStatus SetAcquisitionFrameRateControl(CameraAcqFrameRateCtrl value)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRateControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraAcqFrameRateCtrl)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetAcquisitionFrameRateControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value)); }
 
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamAcquisitionFrameRateControl(parent.camHandle, (CAM_ACQ_FRAME_RATE_CTRL_TYPE)value);
 
@@ -342,7 +342,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 画像バッファモードを設定します。
         public CamApiStatus SetImageBufferMode(CameraImageBufferMode mode)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageBufferMode, camHandle=0x{0}, mode={1}", parent.camHandle.ToString("X16"), (CameraImageBufferMode)mode)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetImageBufferMode, camHandle=0x{0}, mode={1}", parent.camHandle.ToString("X16"), mode)); }
 
             // The buffer mode enum must match the native enum numerically.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamImageBufferMode(parent.camHandle, (CAM_IMAGE_BUFFER_MODE_TYPE)mode);
@@ -386,7 +386,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーシーケンスを設定します。
         public CamApiStatus SetTriggerSequence(CameraTriggerSequence sequence)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSequence, camHandle=0x{0}, sequence={1}", parent.camHandle.ToString("X16"), (CameraTriggerSequence)sequence)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSequence, camHandle=0x{0}, sequence={1}", parent.camHandle.ToString("X16"), sequence)); }
 
             // The trigger sequence enum is cast straight to the native enum type.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerSequence(parent.camHandle, (CAM_TRIGGER_SEQUENCE_TYPE)sequence);
@@ -400,7 +400,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーソースを設定します。
         public CamApiStatus SetTriggerSource(CameraTriggerSource source)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSource, camHandle=0x{0}, source={1}", parent.camHandle.ToString("X16"), (CameraTriggerSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerSource, camHandle=0x{0}, source={1}", parent.camHandle.ToString("X16"), source)); }
 
             // The trigger source enum is cast straight to the native enum type.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerSource(parent.camHandle, (CAM_TRIGGER_SOURCE_TYPE)source);
@@ -458,7 +458,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // トリガーアクティベーションを設定します。
         public CamApiStatus SetTriggerActivation(CameraTriggerActivation activation)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerActivation, camHandle=0x{0}, activation={1}", parent.camHandle.ToString("X16"), (CameraTriggerActivation)activation)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTriggerActivation, camHandle=0x{0}, activation={1}", parent.camHandle.ToString("X16"), activation)); }
 
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTriggerActivation(parent.camHandle, (CAM_TRIGGER_ACTIVATION_TYPE)activation);
 
@@ -471,7 +471,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // 露光時間モードを設定します。
         public CamApiStatus SetExposureTimeControl(CameraExposureTimeCtrl value)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetExposureTimeControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraExposureTimeCtrl)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetExposureTimeControl, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value)); }
 
             // The exposure control mode and the exposure time are set by separate calls. Each
             // call's status covers only its own write.
@@ -546,7 +546,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         {
             // The log labels the source as "sourve"; the text is kept as is so existing log
             // searches still match.
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLineSource, camHandle=0x{0}, selector={1}, sourve={2}", parent.camHandle.ToString("X16"), (CameraLineSelector)selector, (CameraLineSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetLineSource, camHandle=0x{0}, selector={1}, sourve={2}", parent.camHandle.ToString("X16"), selector, source)); }
 
             // Both the selector and the source enum must match their native enums numerically.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamLineSource(parent.camHandle, (CAM_LINE_SELECTOR_TYPE)selector, (CAM_LINE_SOURCE_TYPE)source);
@@ -588,7 +588,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // タイマートリガーソースを設定します。
         public CamApiStatus SetTimerTriggerSource(CameraTimerTriggerSource source)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTimerTriggerSource, camHandle=0x{0}, sourve={1}", parent.camHandle.ToString("X16"), (CameraTimerTriggerSource)source)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetTimerTriggerSource, camHandle=0x{0}, sourve={1}", parent.camHandle.ToString("X16"), source)); }
 
             // The timer trigger source enum is cast straight to the native enum type.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamTimerTriggerSource(parent.camHandle, (CAM_TIMER_TRIGGER_SOURCE_TYPE)source);
@@ -616,7 +616,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ゲインAutoを設定します。
         public CamApiStatus SetGainAuto(CameraGainAuto value)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetGainAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraGainAuto)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetGainAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value)); }
 
             // Only the auto mode is set here; a manual gain value is a separate SetGain call.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamGainAuto(parent.camHandle, (CAM_GAIN_AUTO_TYPE)value);
@@ -659,7 +659,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         public CamApiStatus SetBalanceRatio(CameraBalanceRatioSelector selector, ref double value)
         {
             // The value is a ref parameter, so callers must pass an assignable variable.
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceRatio, camHandle=0x{0}, selector={1}, value={2}", parent.camHandle.ToString("X16"), (CameraBalanceRatioSelector)selector, value.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceRatio, camHandle=0x{0}, selector={1}, value={2}", parent.camHandle.ToString("X16"), selector, value.ToString("F9"))); }
 
             // The driver receives a copy of the current value.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamBalanceRatio(parent.camHandle, (CAM_BALANCE_RATIO_SELECTOR_TYPE)selector, value);
@@ -673,7 +673,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ホワイトバランスAutoを設定します。
         public CamApiStatus SetBalanceWhiteAuto(CameraBalanceWhiteAuto value)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceWhiteAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraBalanceWhiteAuto)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetBalanceWhiteAuto, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value)); }
 
             // Only the auto white balance mode is set here. Per-channel ratios go through
             // SetBalanceRatio.
@@ -730,7 +730,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // カラーコレクションマトリクスを設定します。
         public CamApiStatus SetColorCorrectionMatrix(CameraColorCorrectionMatrixSelector selector, double matrix)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetColorCorrectionMatrix, camHandle=0x{0}, selector={1}, matrix={2}", parent.camHandle.ToString("X16"), (CameraColorCorrectionMatrixSelector)selector, matrix.ToString("F9"))); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetColorCorrectionMatrix, camHandle=0x{0}, selector={1}, matrix={2}", parent.camHandle.ToString("X16"), selector, matrix.ToString("F9"))); }
 
             // One matrix element is written per call; the selector picks the element and must
             // match the native enum numerically.
@@ -776,7 +776,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットのロードを実行します。
         public CamApiStatus ExecuteUserSetLoad(CameraUserSetSelector selector)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetLoad, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetLoad, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), selector)); }
 
             // Loading a user set is a separate driver operation from the individual setters. The
             // returned status covers only the load.
@@ -791,7 +791,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットの保存を実行します。
         public CamApiStatus ExecuteUserSetSave(CameraUserSetSelector selector)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), selector)); }
 
             // The save is a single driver call; its status reports whether the driver accepted the
             // save.
@@ -806,7 +806,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットへのクイック保存を実行します。
         public CamApiStatus ExecuteUserSetQuickSave(CameraUserSetSelector selector)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetQuickSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetQuickSave, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), selector)); }
 
             // The quick save uses the same selector enum as the normal save but its own native
             // entry point.
@@ -821,7 +821,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // ユーザーセットの保存と電源On時に起動するユーザーセット設定を実行します。
         public CamApiStatus ExecuteUserSetSaveAndSetDefault(CameraUserSetSelector selector)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSaveAndSetDefault, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), (CameraUserSetSelector)selector)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:ExecuteUserSetSaveAndSetDefault, camHandle=0x{0}, selector={1}", parent.camHandle.ToString("X16"), selector)); }
 
             // One native call both saves the set and makes it the power-on default, instead of two
             // separate calls with separate statuses.
@@ -933,7 +933,7 @@ namespace Calrevia.CalreviaCamAPI.NET
         // フレーム同期を設定します。
         public CamApiStatus SetFrameSynchronization(CameraFrameSynchronization value)
         {
-            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetFrameSynchronization, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), (CameraFrameSynchronization)value)); }
+            if (CalreviaCamApi.g_bLogInit) { CalreviaCamApi.WriteLog(CamApiStatus.Success, String.Format("ENTER:SetFrameSynchronization, camHandle=0x{0}, value={1}", parent.camHandle.ToString("X16"), value)); }
 
             // The frame synchronization enum must match the native enum numerically.
             parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamFrameSynchronization(parent.camHandle, (CAM_FRAME_SYNCHRONIZATION_TYPE)value);

@@ -298,7 +298,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             // The result is stored in lastStatus before it is returned, so the latest native
             // status can still be read later. A negative timeout is cast to a very large unsigned
             // value.
-            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_SetHeartbeat(this.camHandle, enable, (System.UInt32)hbTimeout); ;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_SetHeartbeat(this.camHandle, enable, (System.UInt32)hbTimeout);
             if (CalreviaCamApi.g_bLogInit)
             {
                 CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.SetHeartbeat"));
@@ -315,7 +315,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             {
                 CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPort, camHandle=0x{0}", this.camHandle.ToString("X16")));
             }
-            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPort(this.camHandle); ;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPort(this.camHandle);
             if (CalreviaCamApi.g_bLogInit)
             {
                 CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPort"));
@@ -334,7 +334,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             }
             // U3vCameraPipe is cast straight to the native flag type, so the numbers of the two
             // enums must stay the same.
-            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_AbortPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_AbortPipe(this.camHandle, (_CAM_IF_FLG)pipe);
             if (CalreviaCamApi.g_bLogInit)
             {
                 CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.AbortPipe"));
@@ -351,7 +351,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             {
                 CalreviaCamApi.WriteLog(CamApiStatus.Success, string.Format("ENTER:CameraDevice.ResetPipe, camHandle=0x{0}, pipe={1}", this.camHandle.ToString("X16"), pipe));
             }
-            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPipe(this.camHandle, (_CAM_IF_FLG)pipe); ;
+            lastStatus = (CamApiStatus)CalreviaCamApi._Cam_ResetPipe(this.camHandle, (_CAM_IF_FLG)pipe);
             if (CalreviaCamApi.g_bLogInit)
             {
                 CalreviaCamApi.WriteLog(lastStatus, string.Format("EXIT:CameraDevice.ResetPipe"));

@@ -441,7 +441,7 @@ namespace Calrevia.CalreviaCamAPI.NET
             {
                 // The EXIT entry carries the status from this call, so a failed activation can be
                 // matched to its ENTER line in the log.
-                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Activate", new object[0]));
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Activate"));
             }
 
             return this.parent.lastStatus;
@@ -468,7 +468,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 
             if (CalreviaCamApi.g_bLogInit)
             {
-                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Deactivate", new object[0]));
+                CalreviaCamApi.WriteLog(this.parent.lastStatus, string.Format("EXIT:CameraEvent.Deactivate"));
             }
 
             return this.parent.lastStatus;

@@ -87,7 +87,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:GetNode, camHandle=0x{0}, nodeName={1}", 
-					((UInt64)(parent.camHandle)).ToString("X16"), 
+					parent.camHandle.ToString("X16"), 
 					nodeName));
 			IntPtr pszName				= Marshal.StringToHGlobalAnsi(nodeName);
 			UInt64 nodeHandle			= 0;
@@ -145,8 +145,8 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetIntValue, nodeHandle=0x{0}, value={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
-					((Int64)(value)).ToString()));
+					node.nodeHandle.ToString("X16"), 
+					value.ToString()));
 			// The trailing true is passed unchanged to the native setter; every setter in this
 			// class passes the same value.
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_SetIntValue(
@@ -187,8 +187,8 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetFloatValue, nodeHandle=0x{0}, value={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
-					((double)(value)).ToString("F9")));
+					node.nodeHandle.ToString("X16"), 
+					value.ToString("F9")));
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_SetFloatValue(
 						parent.camHandle, 
 						node.nodeHandle, 
@@ -226,8 +226,8 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetBoolValue, nodeHandle=0x{0}, value={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
-					((Boolean)(value)).ToString()));  
+					node.nodeHandle.ToString("X16"), 
+					value.ToString()));  
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_SetBoolValue(
 						parent.camHandle, 
 						node.nodeHandle, 
@@ -264,8 +264,8 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetEnumIntValue, nodeHandle=0x{0}, value={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
-					((Int64)(value)).ToString()));
+					node.nodeHandle.ToString("X16"), 
+					value.ToString()));
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_SetEnumIntValue(
 						parent.camHandle, 
 						node.nodeHandle, 
@@ -303,7 +303,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetEnumStrValue, nodeHandle=0x{0}, name={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
+					node.nodeHandle.ToString("X16"), 
 					name));
 			// The name is copied into unmanaged ANSI memory, so characters outside the current
 			// code page are replaced before reaching the camera.
@@ -357,7 +357,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:ExecuteCommand, nodeHandle=0x{0}", 
-					((UInt64)(node.nodeHandle)).ToString("X16")));
+					node.nodeHandle.ToString("X16")));
 			parent.lastStatus = (CamApiStatus)CalreviaCamApi._Nd_CmdExecute(
 						parent.camHandle, 
 						node.nodeHandle, 
@@ -394,7 +394,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 			if (CalreviaCamApi.g_bLogInit)
 				CalreviaCamApi.WriteLog(CamApiStatus.Success, 
 					String.Format("ENTER:SetStrValue, nodeHandle=0x{0}, name={1}", 
-					((UInt64)(node.nodeHandle)).ToString("X16"), 
+					node.nodeHandle.ToString("X16"), 
 					name));
 			// As in SetEnumStrValue, the ANSI copy is owned here and freed in the finally block
 			// below.
