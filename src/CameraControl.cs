@@ -71,12 +71,10 @@ namespace Calrevia.CalreviaCamAPI.NET
                 }
                 finally
                 {
-                    // The IntPtr is rebuilt from the same address that StringToHGlobalAnsi
-                    // returned, so FreeHGlobal releases exactly that block. The buffer must be
-                    // freed once and only here; freeing it before the native call returns would
-                    // hand the driver freed memory.
-                    IntPtr free_ptrCam = new IntPtr(letname);
-                    Marshal.FreeHGlobal(free_ptrCam);
+                    // FreeHGlobal releases exactly the block that StringToHGlobalAnsi returned. The
+                    // buffer must be freed once and only here; freeing it before the native call
+                    // returns would hand the driver freed memory.
+                    Marshal.FreeHGlobal(ptrCam);
                 }
             }
 

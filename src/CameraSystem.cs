@@ -299,9 +299,6 @@ namespace Calrevia.CalreviaCamAPI.NET
             int ii;
             int numCameras;
             CameraInfo camInfo;
-            String targetserialNo;
-            String targetmodelName;
-            String targetuserDefinedName;
 
             // At least one criterion has to be given. A null argument means "don't filter on
             // this", while an empty string has to match exactly.
@@ -336,10 +333,9 @@ namespace Calrevia.CalreviaCamAPI.NET
                 {
                     if (serialNo != null)
                     {
-                        targetserialNo = camInfo.serialNumber;
                         // String.Compare without options compares case-sensitively using the
                         // current culture. All the criteria that were given must match.
-                        if (String.Compare(serialNo, targetserialNo) != 0)
+                        if (String.Compare(serialNo, camInfo.serialNumber) != 0)
                         {
                             continue;
                         }
@@ -347,8 +343,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 
                     if (modelName != null)
                     {
-                        targetmodelName = camInfo.modelName;
-                        if (String.Compare(modelName, targetmodelName) != 0)
+                        if (String.Compare(modelName, camInfo.modelName) != 0)
                         {
                             continue;
                         }
@@ -356,8 +351,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 
                     if (userDefinedName != null)
                     {
-                        targetuserDefinedName = camInfo.userDefinedName;
-                        if (String.Compare(userDefinedName, targetuserDefinedName) != 0)
+                        if (String.Compare(userDefinedName, camInfo.userDefinedName) != 0)
                         {
                             continue;
                         }

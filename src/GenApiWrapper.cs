@@ -323,8 +323,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 				}
 				finally
 				{
-					IntPtr ptrI		= (IntPtr)ptrName;
-					Marshal.FreeHGlobal(ptrI);
+					Marshal.FreeHGlobal(pszName);
 				}
 			}
 			if (CalreviaCamApi.g_bLogInit)
@@ -412,8 +411,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 				}
 				finally
 				{
-					IntPtr ptrI		= (IntPtr)ptrName;
-					Marshal.FreeHGlobal(ptrI);
+					Marshal.FreeHGlobal(pszName);
 				}
 			}
 			if (CalreviaCamApi.g_bLogInit)

@@ -30,7 +30,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
 			// The text is copied to unmanaged ANSI memory that this method owns, and the finally
 			// block frees it even when the native write throws.
 			SByte* pszText			= 
-				(SByte*)(void *)(IntPtr)Marshal.StringToHGlobalAnsi(text);
+				(SByte*)(void *)Marshal.StringToHGlobalAnsi(text);
 			try
 			{
 				return CalreviaCamApi._WriteLog(
@@ -38,8 +38,7 @@ namespace Calrevia.CalreviaCamAPI.NET.Debug
 			}
 			finally
 			{
-				IntPtr ptrI		= (IntPtr)pszText;
-				Marshal.FreeHGlobal(ptrI);
+				Marshal.FreeHGlobal((IntPtr)pszText);
 			}
 		}
 
