@@ -296,26 +296,26 @@ namespace Calrevia.CalreviaCamAPI.NET
         public event ImageAcquiredEventHandler ImageAcquired;
         /// <summary>   
         /// 	Raise NewImage event when image acquired of stream is referenced.   
-        /// 	<param name="value0">
+        /// 	<param name="sender">
         /// 	The first parameter is a handle of CameraSream which invokes 
         /// 	ImageAcquired Event
         /// 	</param>                      
         /// ----------------------------------------------------------------------<para/>
         ///   
-        /// 	<param name="value1">
+        /// 	<param name="args">
         /// 	A structure of AcquiredImageEventArgs,
         /// 	which represents the information of acquired images.
         /// 	</param>                      
         /// ---------------------------------------------------------------------<para/>
         /// </summary>
-        protected void raise_ImageAcquired(CameraStream value0, ImageAcquiredEventArgs value1)
+        protected void raise_ImageAcquired(CameraStream sender, ImageAcquiredEventArgs args)
         {
             // The handler is copied to a local first, so a subscriber removed on another thread
             // cannot cause a null call between the check and the invoke.
             ImageAcquiredEventHandler handler = ImageAcquired;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, args);
             }
         }
 
@@ -420,24 +420,24 @@ namespace Calrevia.CalreviaCamAPI.NET
         public event ImageErrorReceivedEventHandler ImageErrorReceived;
         /// <summary>
         /// 	Raise ImageErrorReceived event when image error of stream is referenced.
-        /// 	<param name="value0">
+        /// 	<param name="sender">
         /// 	The first parameter is a handle of CameraSream which invokes 
         /// 	ImageErrorReceived Event
         /// 	</param>                      
         /// ----------------------------------------------------------------------------<para/>
         ///   
-        /// 	<param name="value1">
+        /// 	<param name="args">
         /// 	A structure of ImageErrorReceivedEventArgs,
         /// 	which contains ErrorStatus and BufferIndex.
         /// 	</param>                      
         /// ------------------------------------------------------------------------------<para/>
         /// </summary>
-        protected void raise_ImageErrorReceived(CameraStream value0, ImageErrorReceivedEventArgs value1)
+        protected void raise_ImageErrorReceived(CameraStream sender, ImageErrorReceivedEventArgs args)
         {
             ImageErrorReceivedEventHandler handler = ImageErrorReceived;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, args);
             }
         }
 
@@ -541,24 +541,24 @@ namespace Calrevia.CalreviaCamAPI.NET
         public event BufferBusyReceivedEventHandler BufferBusyReceived;
         /// <summary>
         /// Raise BufferBusyReceived event when buffer busy of stream is referenced.
-        /// <param name="value0">
+        /// <param name="sender">
         /// 	The first parameter is a handle of CameraStream which invokes 
         /// 	BufferBusyReceived Event
         /// </param>
         /// ----------------------------------------------------------<para/>
         ///   
-        /// <param name="value1">
+        /// <param name="args">
         /// 	A structure of BufferBusyReceivedEventArgs,
         /// 	which contains BufferIndex
         /// </param>
         /// ------------------------------------------------------------<para/>
         /// </summary>
-        protected void raise_BufferBusyReceived(CameraStream value0, BufferBusyReceivedEventArgs value1)
+        protected void raise_BufferBusyReceived(CameraStream sender, BufferBusyReceivedEventArgs args)
         {
             BufferBusyReceivedEventHandler handler = BufferBusyReceived;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, args);
             }
         }
         #endregion

@@ -19,12 +19,12 @@ namespace Calrevia.CalreviaCamAPI.NET
         /// The delegate is copied to a local first, so a handler that unsubscribes on another
         /// thread between the null check and the call cannot cause a null call.
         /// </summary>
-        protected void raise_Removed(CameraDevice value0, EventArgs value1)
+        protected void raise_Removed(CameraDevice sender, EventArgs args)
         {
             RemovedEventHandler eventHandler = this.Removed;
             if (eventHandler != null)
             {
-                eventHandler(value0, value1);
+                eventHandler(sender, args);
             }
         }
 

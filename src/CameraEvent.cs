@@ -32,7 +32,7 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_FrameTriggerReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_FrameTriggerReceived(CameraEvent sender, EventArgs args)
         {
             // The handler field is copied to a local before the null check. A remove on another
             // thread may set the field to null between the check and the call, and the local copy
@@ -44,7 +44,7 @@ namespace Calrevia.CalreviaCamAPI.NET
                 // Handlers run on the thread that calls this method, one after another in
                 // subscription order. An exception from one handler stops the later ones and goes
                 // back to that caller.
-                frameTriggerReceived(value0, value1);
+                frameTriggerReceived(sender, args);
             }
         }
 
@@ -59,12 +59,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_FrameTriggerErrorReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_FrameTriggerErrorReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler frameTriggerErrorReceived = this.frameTriggerErrorHandler;
             if (frameTriggerErrorReceived != null)
             {
-                frameTriggerErrorReceived(value0, value1);
+                frameTriggerErrorReceived(sender, args);
             }
         }
 
@@ -79,12 +79,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_FrameTriggerWaitReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_FrameTriggerWaitReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler frameTriggerWaitReceived = this.frameTriggerWaitHandler;
             if (frameTriggerWaitReceived != null)
             {
-                frameTriggerWaitReceived(value0, value1);
+                frameTriggerWaitReceived(sender, args);
             }
         }
 
@@ -99,12 +99,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_FrameTransferStartReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_FrameTransferStartReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler frameTransferStartReceived = this.frameTransferStartHandler;
             if (frameTransferStartReceived != null)
             {
-                frameTransferStartReceived(value0, value1);
+                frameTransferStartReceived(sender, args);
             }
         }
 
@@ -119,12 +119,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_FrameTransferEndReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_FrameTransferEndReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler frameTransferEndReceived = this.frameTransferEndHandler;
             if (frameTransferEndReceived != null)
             {
-                frameTransferEndReceived(value0, value1);
+                frameTransferEndReceived(sender, args);
             }
         }
 
@@ -139,12 +139,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_ExposureStartReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_ExposureStartReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler exposureStartReceived = this.exposureStartHandler;
             if (exposureStartReceived != null)
             {
-                exposureStartReceived(value0, value1);
+                exposureStartReceived(sender, args);
             }
         }
 
@@ -159,12 +159,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_ExposureEndReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_ExposureEndReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler exposureEndReceived = this.exposureEndHandler;
             if (exposureEndReceived != null)
             {
-                exposureEndReceived(value0, value1);
+                exposureEndReceived(sender, args);
             }
         }
 
@@ -179,12 +179,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_Timer0StartReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_Timer0StartReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler timer0StartReceived = this.timer0StartHandler;
             if (timer0StartReceived != null)
             {
-                timer0StartReceived(value0, value1);
+                timer0StartReceived(sender, args);
             }
         }
 
@@ -199,12 +199,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_Timer0EndReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_Timer0EndReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler timer0EndReceived = this.timer0EndHandler;
             if (timer0EndReceived != null)
             {
-                timer0EndReceived(value0, value1);
+                timer0EndReceived(sender, args);
             }
         }
 
@@ -219,12 +219,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_ALCLatestInformationReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_ALCLatestInformationReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler alcLatestInformationReceived = this.alcLatestInformationHandler;
             if (alcLatestInformationReceived != null)
             {
-                alcLatestInformationReceived(value0, value1);
+                alcLatestInformationReceived(sender, args);
             }
         }
 
@@ -239,12 +239,12 @@ namespace Calrevia.CalreviaCamAPI.NET
 
         //! Method :  Raise callback functions of events.
         [SpecialName]
-        protected void raise_ALCConvergedReceived(CameraEvent value0, EventArgs value1)
+        protected void raise_ALCConvergedReceived(CameraEvent sender, EventArgs args)
         {
             CameraEventReceivedEventHandler alcConvergedReceived = this.alcConvergedHandler;
             if (alcConvergedReceived != null)
             {
-                alcConvergedReceived(value0, value1);
+                alcConvergedReceived(sender, args);
             }
         }
 
