@@ -991,11 +991,11 @@ namespace Calrevia.CalreviaCamAPI.NET
         // -------------------------------------------------------
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool e)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Both branches only drop the device reference. This class allocates nothing of its
             // own, and each method frees its own native memory.
-            if (e)
+            if (disposing)
             {
                 // Delete resources
 

@@ -429,11 +429,11 @@ namespace Calrevia.CalreviaCamAPI.NET
 		/// body has no try block.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean e)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
 		{
 			// Both branches only drop the parent reference; no native resource is owned by this
 			// wrapper.
-			if (e)
+			if (disposing)
 			{
 				parent = null;
 			}
