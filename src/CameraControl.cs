@@ -55,26 +55,26 @@ namespace Calrevia.CalreviaCamAPI.NET
             // the system code page are converted with the code page's best-fit or replacement
             // rules, so the name the camera receives can differ from the managed string. A null
             // name gives IntPtr.Zero, so the native call then receives a null pointer.
-            IntPtr ptrCam = Marshal.StringToHGlobalAnsi(name);
+            IntPtr pszName = Marshal.StringToHGlobalAnsi(name);
             unsafe
             {
                 // The unsafe block is needed only because the native entry point takes an sbyte
                 // pointer. The pointer refers to the unmanaged copy made above, not to the managed
                 // string, so no pinning is required.
-                sbyte* letname = (sbyte*)ptrCam.ToPointer();
+                sbyte* ptrName = (sbyte*)pszName.ToPointer();
 
                 // The try/finally frees the unmanaged buffer even if the native call throws.
                 // Without it, each failed call would leak the whole ANSI copy of the name.
                 try
                 {
-                    parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamUserDefinedName(parent.camHandle, letname);
+                    parent.lastStatus = (CamApiStatus)CalreviaCamApi._SetCamUserDefinedName(parent.camHandle, ptrName);
                 }
                 finally
                 {
                     // FreeHGlobal releases exactly the block that StringToHGlobalAnsi returned. The
                     // buffer must be freed once and only here; freeing it before the native call
                     // returns would hand the driver freed memory.
-                    Marshal.FreeHGlobal(ptrCam);
+                    Marshal.FreeHGlobal(pszName);
                 }
             }
 
